@@ -1,0 +1,10 @@
+namespace MILATOR.Wordvote.View
+{
+    enum AnalyserBuildEnum
+    {
+        All,
+        Summary,
+        Detailed,
+        LastUsed
+    }
+}

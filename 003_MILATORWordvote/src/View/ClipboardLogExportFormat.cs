@@ -1,0 +1,34 @@
+using System;
+using MILATOR.Wordvote.Application;
+using MILATOR.Wordvote.Logic;
+
+namespace MILATOR.Wordvote.View
+{
+    class ClipboardLogExportFormat : LogExportFormat
+    {
+        #region ExportFormat overrides
+
+        public override ExportFormatEnum Format
+        {
+            get { return ExportFormatEnum.Clipboard; }
+        }
+
+        /// <summary>
+        /// questionIndex is not used; any failure, including clipboard access, shows the error
+        /// prompt instead of throwing.
+        /// </summary>
+        public override void Export(Logic.Item item, int questionIndex)
+        {
+            try
+            {
+                string output = GetLogOutput(item, "\t");
+                System.Windows.Clipboard.SetText(output.ToString());
+            }
+            catch (Exception)
+            {
+                ErrorPrompt();
+            }
+        }
+        #endregion
+    }
+}
