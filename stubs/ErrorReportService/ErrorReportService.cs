@@ -10,9 +10,12 @@ using System.ServiceModel.Configuration;
 namespace MILATOR.Stubs
 {
     /// <summary>
-    /// The server side of Service.IWordvoteService: same contract name, namespace and actions.
+    /// The server side of Service.IWordvoteService: same contract name, configuration name,
+    /// namespace and actions. Mono's client looks the configuration name up by scanning the loaded
+    /// assemblies; finding it here first keeps it from scanning Wordvote, whose WPF types Mono
+    /// cannot load.
     /// </summary>
-    [ServiceContract(Name = "IWordvoteService", Namespace = "http://tempuri.org/")]
+    [ServiceContract(Name = "IWordvoteService", ConfigurationName = "Service.IWordvoteService", Namespace = "http://tempuri.org/")]
     public interface IErrorReportService
     {
         [OperationContract(Action = "http://tempuri.org/IWordvoteService/QueryErrorReport", ReplyAction = "http://tempuri.org/IWordvoteService/QueryErrorReportResponse")]

@@ -1,4 +1,3 @@
-using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 
 namespace MILATOR.Wordvote.Application
 {

@@ -1,4 +1,3 @@
-using PowerPointEA = Microsoft.Office.Interop.PowerPoint;
 
 namespace MILATOR.Wordvote.Application
 {

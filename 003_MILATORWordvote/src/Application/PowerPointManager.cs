@@ -405,7 +405,6 @@ namespace MILATOR.Wordvote.Application
                     {
                         // A duplicated tag, e.g. from a copied slide, is ambiguous, so both the
                         // link and every copy of the tag are removed.
-                        item.PowerPointAttachment = null;
                         foreach (Microsoft.Office.Interop.PowerPoint.Slide slide in presentation.Slides)
                         {
                             string guid = slide.Tags[slideAttachmentTag];
@@ -414,6 +413,7 @@ namespace MILATOR.Wordvote.Application
                                 slide.Tags.Delete (slideAttachmentTag);
                             }
                         }
+                        item.PowerPointAttachment = null;
                     }
                     else
                     {
@@ -610,6 +610,8 @@ namespace MILATOR.Wordvote.Application
 
         private void Disconnect ()
         {
+            this.DetachEvents ();
+
             // Two collect and finalize rounds free any COM wrappers still held before the
             // application reference itself is released.
             GC.Collect ();

@@ -1,7 +1,7 @@
 using System;
 
 using MILATOR.Wordvote.Service;
-using MILATOR.Normerex.View.Toolbox.Threading;
+using MILATOR.Wordvote.Toolbox;
 
 namespace MILATOR.Wordvote.Application
 {

@@ -2,7 +2,6 @@ using System;
 using MILATOR.Wordvote.Application;
 using MILATOR.Response.Wordpad.Interface.Units;
 using MILATOR.Response.Wordpad.Device;
-using MILATOR.Wordvote.Interface.Data;
 using MILATOR.Response.Wordpad.Interface;
 
 namespace MILATOR.Wordvote.Interface

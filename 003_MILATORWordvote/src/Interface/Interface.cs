@@ -14,4 +14,10 @@ namespace MILATOR.Wordvote.Interface
         Name,
         Id
     }
+
+    public enum FieldEnum
+    {
+        Forename,
+        Surname
+    }
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using MILATOR.Response.Core;
 using MILATOR.Response.Wordpad.Interface;
 using MILATOR.Response.Wordpad.Interface.Pages;
-using MILATOR.Response.Device;
 using MILATOR.Response.Wordpad.Device;
 using MILATOR.Response.Wordpad.Game;
 using MILATOR.Wordvote.Logic;

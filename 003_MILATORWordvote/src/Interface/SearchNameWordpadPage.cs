@@ -1,7 +1,5 @@
 using MILATOR.Wordvote.Application;
-using MILATOR.Wordvote.Interface.Data;
 using MILATOR.Wordvote.Logic;
-using MILATOR.Wordvote.Toolbox;
 using MILATOR.Wordvote.Properties;
 using MILATOR.Response.Wordpad.Interface;
 using MILATOR.Response.Wordpad.Device;

@@ -1,7 +1,6 @@
 using MILATOR.Response.Wordpad.Interface;
 using MILATOR.Response.Wordpad.Interface.Image;
 using MILATOR.Response.Wordpad.Interface.Units;
-using MILATOR.Response.Wordpad.Interface.Voice;
 
 namespace MILATOR.Wordvote.Interface
 {

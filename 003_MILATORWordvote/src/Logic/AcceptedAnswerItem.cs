@@ -4,7 +4,6 @@ using MILATOR.Wordvote.Properties;
 using MILATOR.Wordvote.Application;
 using MILATOR.Wordvote.View;
 using MILATOR.Wordvote.Interface;
-using MILATOR.Wordwall.Toolbox.Xml;
 using MILATOR.Response.Wordpad.Interface;
 using MILATOR.Response.View;
 

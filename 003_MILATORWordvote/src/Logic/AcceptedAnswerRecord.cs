@@ -6,7 +6,7 @@ namespace MILATOR.Wordvote.Logic
 {
     using System.Xml;
 
-    using MILATOR.Wordwall.Toolbox.Xml;
+    using MILATOR.Wordvote.Toolbox;
 
     /// <summary>
     /// A small record for storing an answer submitted by a player

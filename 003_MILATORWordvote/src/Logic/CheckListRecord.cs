@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 
-using MILATOR.Normerex.Toolbox.Xml;
+using MILATOR.Wordvote.Toolbox;
 
 using MILATOR.Wordvote.Application;
 

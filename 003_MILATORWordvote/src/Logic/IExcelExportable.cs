@@ -20,12 +20,12 @@ namespace MILATOR.Wordvote.Logic
         /// The records array is passed whole, so the award decision can depend on several records
         /// at once.
         /// </summary>
-        Boolean IsBonusAwarded(Records.Record[] records);
+        Boolean IsBonusAwarded(Record[] records);
         String GetBonusLabel();
         String GetBonusShortLabel();
         Int32  GetBonusMarks();
         Int32  GetMarkScheme(Int32 answerIndex);
-        String GetResponseDetail(Records.Record[] records, Int32 answerIndex);
-        String GetDelayTimeDetail(Records.Record[] records);
+        String GetResponseDetail(Record[] records, Int32 answerIndex);
+        String GetDelayTimeDetail(Record[] records);
     }
 }

@@ -1,9 +1,8 @@
 using System;
 using MILATOR.Wordvote.Properties;
 using System.Xml;
-using MILATOR.Wordwall.Toolbox.Xml;
+using MILATOR.Wordvote.Toolbox;
 using MILATOR.Wordvote.Application;
-using MILATOR.Wordwall.Toolbox.Collections;
 using MILATOR.Wordvote.View;
 
 namespace MILATOR.Wordvote.Logic

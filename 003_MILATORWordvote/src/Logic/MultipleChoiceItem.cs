@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using MILATOR.Response.Wordpad.Interface;
-using MILATOR.Wordvote.Data;
 using MILATOR.Wordvote.Interface;
 using MILATOR.Wordvote.Properties;
 using MILATOR.Wordvote.View;

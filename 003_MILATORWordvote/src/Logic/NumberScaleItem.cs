@@ -2,12 +2,10 @@ using System;
 using System.Xml;
 using System.Windows.Controls;
 
-using MILATOR.Response.Wordpad.Document;
 using MILATOR.Response.Wordpad.Interface;
 using MILATOR.Wordvote.Interface;
 using MILATOR.Wordvote.View;
 using MILATOR.Wordvote.Properties;
-using MILATOR.Wordwall.Toolbox.Graphics;
 
 namespace MILATOR.Wordvote.Logic
 {

@@ -1,7 +1,5 @@
 using System;
-using MILATOR.Response.Wordpad.Resource;
-using MILATOR.Wordwall.Toolbox.Collections;
-using MILATOR.Wordwall.Toolbox.Xml;
+using MILATOR.Wordvote.Toolbox;
 
 namespace MILATOR.Wordvote.Logic
 {

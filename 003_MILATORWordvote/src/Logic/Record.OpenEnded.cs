@@ -3,7 +3,7 @@ using System.Windows;
 using System.Xml;
 using MILATOR.Wordvote.Application;
 using MILATOR.Wordvote.Properties;
-using MILATOR.Wordwall.Toolbox.Xml;
+using MILATOR.Wordvote.Toolbox;
 
 namespace MILATOR.Wordvote.Logic
 {

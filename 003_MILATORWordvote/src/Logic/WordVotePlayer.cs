@@ -1,7 +1,7 @@
 using MILATOR.Response.Core;
 using MILATOR.Response.Wordpad.Device;
 using MILATOR.Response.Wordpad.Game;
-using MILATOR.Wordwall.Toolbox.Xml;
+using MILATOR.Wordvote.Toolbox;
 
 namespace MILATOR.Wordvote.Logic
 {

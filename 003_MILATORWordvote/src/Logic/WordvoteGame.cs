@@ -6,10 +6,8 @@ using MILATOR.Response.Wordpad.Device;
 using MILATOR.Response.Wordpad.Game;
 using MILATOR.Wordvote.Application;
 using MILATOR.Wordvote.Logic.Registers;
-using MILATOR.Wordvote.Logic.Screens;
 using MILATOR.Wordvote.Properties;
-using MILATOR.Wordwall.Toolbox.Collections;
-using MILATOR.Wordwall.Toolbox.Xml;
+using MILATOR.Wordvote.Toolbox;
 using MILATOR.Wordvote.View;
 using PropertiesX = MILATOR.Wordvote.Properties.Xml;
 

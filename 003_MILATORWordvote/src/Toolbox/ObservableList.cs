@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
-using MILATOR.Wordwall.View.Toolbox.Threading;
 
 namespace MILATOR.Wordvote.Toolbox
 {

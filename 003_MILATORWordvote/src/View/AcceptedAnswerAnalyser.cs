@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using MILATOR.Wordwall.Toolbox.Collections;
+using MILATOR.Wordvote.Toolbox;
 using MILATOR.Wordvote.Logic;
 
 namespace MILATOR.Wordvote.View

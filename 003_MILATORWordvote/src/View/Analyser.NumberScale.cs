@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using MILATOR.Response.Core;
 using MILATOR.Wordvote.Logic;
 using MILATOR.Wordvote.Properties;
-using MILATOR.Wordwall.Toolbox.Collections;
+using MILATOR.Wordvote.Toolbox;
 
 namespace MILATOR.Wordvote.View
 {
@@ -20,7 +20,7 @@ namespace MILATOR.Wordvote.View
         #region Protected methods
 
         /// <summary>
-        /// Rebuilds the summary, the detail table, or both (Auto). LastUsed replays the previous
+        /// Rebuilds the summary, the detail table, or both (All). LastUsed replays the previous
         /// mode, so that mode is stored before any building.
         /// </summary>
         protected override void Build(AnalyserBuildEnum buildMode, List<Record> records)
@@ -39,7 +39,7 @@ namespace MILATOR.Wordvote.View
             if (sourceItem == null)
                 throw new InvalidOperationException();
 
-            if (buildMode == AnalyserBuildEnum.Auto || buildMode == AnalyserBuildEnum.Summary)
+            if (buildMode == AnalyserBuildEnum.All || buildMode == AnalyserBuildEnum.Summary)
             {
                 SummaryData = new ObservableList<SummaryRow>();
                 SummaryHeader = new string[] { Resources.ResultsPosition, Resources.ResultsCount };
@@ -67,7 +67,7 @@ namespace MILATOR.Wordvote.View
                 IsSummaryUpToDate = true;
             }
 
-            if (buildMode == AnalyserBuildEnum.Detailed || buildMode == AnalyserBuildEnum.Auto)
+            if (buildMode == AnalyserBuildEnum.Detailed || buildMode == AnalyserBuildEnum.All)
             {
                 DetailedData = new ObservableList<DetailedRow>();
                 DetailedHeader = new string[] { Resources.ResultsPosition, Resources.ResultsParticipant };

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MILATOR.Wordvote.Logic;
-using MILATOR.Wordwall.Toolbox.TextAndNumber;
-using MILATOR.Wordwall.Toolbox.Collections;
+using MILATOR.Wordvote.Toolbox;
 
 namespace MILATOR.Wordvote.View
 {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Globalization;
-using MILATOR.Wordwall.Toolbox.Common;
 
 namespace MILATOR.Wordvote.View
 {

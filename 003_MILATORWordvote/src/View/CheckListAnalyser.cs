@@ -28,7 +28,7 @@ namespace MILATOR.Wordvote.View
 			}
 			if (buildMode == AnalyserBuildEnum.All || buildMode == AnalyserBuildEnum.Summary)
 			{
-				SummaryData = new MILATOR.Wordwall.Toolbox.Collections.ObservableList<SummaryRow>();
+				SummaryData = new MILATOR.Wordvote.Toolbox.ObservableList<SummaryRow>();
 				SummaryHeader = new string[] { Resources.ResultsItem, Resources.ResultsCount };
 				foreach (ChoiceSubitem subitem in checkListItem.Subitems)
 				{
@@ -64,7 +64,7 @@ namespace MILATOR.Wordvote.View
 			}
 			if (buildMode == AnalyserBuildEnum.All || buildMode == AnalyserBuildEnum.Detailed)
 			{
-				DetailedData = new MILATOR.Wordwall.Toolbox.Collections.ObservableList<DetailedRow>();
+				DetailedData = new MILATOR.Wordvote.Toolbox.ObservableList<DetailedRow>();
 				DetailedHeader = new string[] { "Items", "Participant" };
 				lock (records)
 				{

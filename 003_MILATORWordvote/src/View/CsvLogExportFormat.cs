@@ -5,10 +5,10 @@ using MILATOR.Wordvote.Logic;
 namespace MILATOR.Wordvote.View
 {
     /// <summary>
-    /// Exports the item's summary as comma-separated text; any failure is reported through the
-    /// error prompt, not rethrown.
+    /// Exports the item's per-participant log as comma-separated text; any failure is reported
+    /// through the error prompt, not rethrown.
     /// </summary>
-    class CsvLogExportFormat : SummaryExportFormat
+    class CsvLogExportFormat : LogExportFormat
     {
         public override ExportFormatEnum Format
         {
@@ -19,9 +19,9 @@ namespace MILATOR.Wordvote.View
         {
             try
             {               
-                // The question index is ignored; the summary covers the whole item.
-                string summary = GetSummaryOutput(item, ",");
-                SaveCsv(summary);
+                // The question index is ignored; the log covers the whole item.
+                string log = GetLogOutput(item, ",");
+                SaveCsv(log);
             }
             catch (Exception)
             {

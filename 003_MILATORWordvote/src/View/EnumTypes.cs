@@ -1,10 +1,4 @@
 using System.Windows.Controls;
-using Response.Core.Controls;
-using Response.Core.Controls.Enums;
-using Response.Core.Controls.PopupForms;
-using Response.Core.Exceptions;
-using Response.Core.Extenders;
-using MILATOR.Wordvote.Data;
 
 namespace MILATOR.Wordvote.View
 {

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
-using Response.Wordpad;
 using MILATOR.Wordvote.Application;
 using MILATOR.Wordvote.Logic;
 using MILATOR.Wordvote.Properties;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using MILATOR.Wordwall.Toolbox.Collections;
+using MILATOR.Wordvote.Toolbox;
 using MILATOR.Wordvote.Logic;
 
 namespace MILATOR.Wordvote.View
@@ -33,7 +33,7 @@ namespace MILATOR.Wordvote.View
       if ( item == null )
         throw new InvalidOperationException( );
 
-      this.PositionLabelType = item.IsAbcLabelled ? PositionLabelEnum.Abc : PositionLabelEnum.Numeric;
+      this.PositionLabelType = item.IsAbcLabelled ? PositionLabelEnum.Alphabetic : PositionLabelEnum.Numeric;
 
       if ( buildMode == AnalyserBuildEnum.Summary || buildMode == AnalyserBuildEnum.All )
       {

@@ -80,10 +80,10 @@ namespace MILATOR.Wordvote.View
 
         static readonly string[] columnTitles = new string[]
         {
-            Resources.ImportIgnore,
-            Resources.ExportForename,
-            Resources.ExportSurname,
-            Resources.ExportId
+            Properties.Resources.ImportIgnore,
+            Properties.Resources.ExportForename,
+            Properties.Resources.ExportSurname,
+            Properties.Resources.ExportId
         };
 
         /// <summary>

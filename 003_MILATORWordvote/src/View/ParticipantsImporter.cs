@@ -7,7 +7,7 @@ using MILATOR.Response.Wordpad.Interface;
 using MILATOR.Wordvote.Application;
 using MILATOR.Wordvote.Logic.Registers;
 using MILATOR.Wordvote.Properties;
-using MILATOR.Wordwall.Toolbox.Collections;
+using MILATOR.Wordvote.Toolbox;
 using System.Windows.Forms;
 using System.Windows.Navigation;
 using Microsoft.Office.Interop.Excel;

@@ -4,7 +4,7 @@ using System.Windows.Input;
 using MILATOR.Wordvote.Application;
 using MILATOR.Wordvote.Logic.Registers;
 using MILATOR.Wordvote.Properties;
-using MILATOR.Wordwall.View.Toolbox.Threading;
+using MILATOR.Wordvote.Toolbox;
 
 namespace MILATOR.Wordvote.View
 {
@@ -134,7 +134,7 @@ namespace MILATOR.Wordvote.View
                 NavigateHome();
             });
 
-            this.Heading.Text = Resources.ImportParticipantsHeading;
+            this.Heading.Text = Properties.Resources.ImportParticipantsHeading;
 
             // Import and Clear are hidden while the importer owns the frame. NavigateHome shows
             // them again.
@@ -182,7 +182,7 @@ namespace MILATOR.Wordvote.View
                 return;
             }
 
-            if (WordvoteApp.TheWindowManager.PromptBox(Resources.MessageClearParticipantsTitle, Resources.MessageClearParticipantsBody, PromptTypeEnum.YesNo) == PromptReturnEnum.No) {
+            if (WordvoteApp.TheWindowManager.PromptBox(Properties.Resources.MessageClearParticipantsTitle, Properties.Resources.MessageClearParticipantsBody, PromptTypeEnum.YesNo) == PromptReturnEnum.No) {
                 return;
             }
 
@@ -225,7 +225,7 @@ namespace MILATOR.Wordvote.View
         /// </summary>
         public void NavigateHome()
         {
-            Heading.Text = Resources.ParticipantsWindowTitle;
+            Heading.Text = Properties.Resources.ParticipantsWindowTitle;
 
             this.ClearButton.Visibility = Visibility.Visible;
             this.ImportButton.Visibility = Visibility.Visible;

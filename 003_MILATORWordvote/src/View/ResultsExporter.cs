@@ -2,6 +2,7 @@ using System;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Navigation;
+using MILATOR.Wordvote.Application;
 using MILATOR.Wordvote.Logic;
 using MILATOR.Wordvote.View;
 

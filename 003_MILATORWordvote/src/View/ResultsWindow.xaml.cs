@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Input;
 using MILATOR.Wordvote.Logic;
 using MILATOR.Wordvote.Properties;
-using MILATOR.Wordwall.Toolbox.Collections;
+using MILATOR.Wordvote.Toolbox;
 
 namespace MILATOR.Wordvote.View
 {

@@ -5,7 +5,6 @@ using System.Windows.Threading;
 using MILATOR.Response.Wordpad.Device;
 using MILATOR.Wordvote.Application;
 using MILATOR.Wordvote.Logic;
-using MILATOR.Wordvote.Toolbox;
 
 namespace MILATOR.Wordvote.View
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Controls;
 
 namespace MILATOR.Wordvote.View
 {

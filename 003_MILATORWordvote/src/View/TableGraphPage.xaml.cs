@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using Wordwall.Toolbox;
-using MILATOR.Core;
 
 namespace MILATOR.Wordvote.View
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using MILATOR.Wordvote.Application;
-using MILATOR.Wordvote.Chrome;
 using MILATOR.Wordvote.Logic;
 
 namespace MILATOR.Wordvote.View

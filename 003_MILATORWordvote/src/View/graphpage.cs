@@ -53,7 +53,7 @@ namespace MILATOR.Wordvote.View
 
                         // BeginInvoke does not wait, so the loop goes back to sleeping while the
                         // redraw is still queued.
-                        Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, (Action)(() =>
+                        System.Windows.Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, (Action)(() =>
                         {
                             Redraw();
                         }));

@@ -4,10 +4,7 @@ using System.Linq;
 using MILATOR.Response.Core;
 using MILATOR.Response.View;
 using MILATOR.Wordvote.Logic;
-using MILATOR.Wordwall.Toolbox.Assertions;
-using MILATOR.Wordwall.Toolbox.Collections;
-using MILATOR.Wordwall.Toolbox.Extensions;
-using MILATOR.Wordwall.View.Toolbox;
+using MILATOR.Wordvote.Toolbox;
 
 namespace MILATOR.Wordvote.View
 {
@@ -50,7 +47,7 @@ namespace MILATOR.Wordvote.View
             // DETAILED BUILD
 
             if (buildMode == AnalyserBuildEnum.Detailed
-             || buildMode == AnalyserBuildEnum.Both)
+             || buildMode == AnalyserBuildEnum.All)
             {
                 DetailedData = new ObservableList<DetailedRow>();
 
@@ -84,7 +81,7 @@ namespace MILATOR.Wordvote.View
 
             // SUMMARY BUILD
 
-            if (buildMode == AnalyserBuildEnum.Both
+            if (buildMode == AnalyserBuildEnum.All
              || buildMode == AnalyserBuildEnum.Summary)
             {
                 List<StemHelper> pile = new List<StemHelper>();

@@ -111,7 +111,7 @@ namespace MILATOR.Wordvote.View
                 // why x uses sin and y uses minus cos: canvas y grows downward.
                 double labelAngle = rotaion + angle / 2;
                 
-                if (LinkedAnalyser.PositionLabelType != LabelType.None)
+                if (LinkedAnalyser.PositionLabelType != PositionLabelEnum.None)
                 {
                     TextBlock number = new TextBlock()
                     {

@@ -1,6 +1,6 @@
 using MILATOR.Wordvote.Logic;
 using MILATOR.Wordvote.Application;
-using MILATOR.Wordwall.Toolbox.TextAndNumber;
+using MILATOR.Wordvote.Toolbox;
 
 using System.Windows;
 using System.Windows.Input;

@@ -1,5 +1,3 @@
-// PENDING: needs 003 in the test build (then delete this line, the #if line and the #endif at the end)
-#if WORDVOTE003
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -64,4 +62,3 @@ namespace MILATOR.Tests.Service
         }
     }
 }
-#endif

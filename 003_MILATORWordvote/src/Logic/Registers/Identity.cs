@@ -2,7 +2,7 @@ using System;
 using MILATOR.Wordvote.Application;
 using MILATOR.Wordvote.Properties;
 using System.Xml;
-using MILATOR.Wordwall.Toolbox.Xml;
+using MILATOR.Wordvote.Toolbox;
 
 namespace MILATOR.Wordvote.Logic.Registers
 {

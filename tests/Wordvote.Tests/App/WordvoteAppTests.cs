@@ -1,0 +1,107 @@
+using System.IO;
+using MILATOR.Response.Wordpad.Device;
+using MILATOR.Wordvote.Application;
+using MILATOR.Wordvote.Logic;
+using MILATOR.Wordvote.Logic.Registers;
+using Xunit;
+
+namespace MILATOR.Tests.App
+{
+    [Collection("WordvoteApp")]
+    public class WordvoteAppTests
+    {
+        static MultipleChoiceItem CapitalQuestion(string question)
+        {
+            var item = new MultipleChoiceItem { Question = question };
+            item.Subitems.Add(new ChoiceSubitem("Paris", 1));
+            item.Subitems.Add(new ChoiceSubitem("Rome", 0));
+            return item;
+        }
+
+        static void NewSingletons()
+        {
+            WordvoteApp.TheFactory = new WordvoteFactory();
+            WordvoteApp.TheRegister = new Register();
+        }
+
+        /// <summary>
+        /// Job 1/3: one question of each type, a participant and a record per question are saved,
+        /// opened into fresh singletons and saved again: both files are the same.
+        /// </summary>
+        [Fact]
+        public void SavedQuizWithParticipantsAndRecordsOpensEqual()
+        {
+            NewSingletons();
+            WordvoteApp.TheApplication = new WordvoteApplication();
+            var items = WordvoteApp.TheFactory.TheQuiz.Items;
+            var mc = CapitalQuestion("Capital of France?");
+            var scale = new NumberScaleItem { Question = "How sure?" };
+            var open = new OpenEndedItem { Question = "Favourite colour?" };
+            var accepted = new AcceptedAnswerItem { Question = "Capital of Italy?" };
+            accepted.Subitems.Add(new ChoiceSubitem("Rome", 2));
+            var rank = new RankOrderItem { Question = "Order these" };
+            rank.Subitems.Add(new ChoiceSubitem("One", 0));
+            rank.Subitems.Add(new ChoiceSubitem("Two", 0));
+            var check = new CheckListItem { Question = "Pick any" };
+            check.Subitems.Add(new ChoiceSubitem("Tea", 0));
+            check.Subitems.Add(new ChoiceSubitem("Milk", 0));
+            foreach (Item item in new Item[] { mc, scale, open, accepted, rank, check, new ReadMeItem { Question = "Read me" } })
+                items.Add(item);
+
+            var player = WordvoteApp.TheRegister.CreatePlayer(new WordpadDeviceNode(1001, 0));
+            player.Forename = "Ann";
+            WordvoteApp.TheRegister.Identities.Add(new Identity { Forename = "Ann", Surname = "Lee", UniqueId = "7", ImportOrder = 1 });
+
+            var records = WordvoteApp.TheFactory.TheGame.Records;
+            records.Add(new MultipleChoiceRecord(player, mc, new[] { true, false }, 3));
+            records.Add(new NumberScaleRecord(player, scale, 4, 0));
+            records.Add(new OpenEndedRecord(player, open, "Blue", 0));
+            records.Add(new AcceptedAnswerRecord(player, accepted, "rome", 0));
+            records.Add(new RankOrderRecord(player, rank, new[] { 1, 0 }, 0));
+            records.Add(new CheckListRecord(player, check, new[] { true, true }, 0));
+
+            string first = Path.GetTempFileName(), second = Path.GetTempFileName();
+            try
+            {
+                WordvoteApp.TheApplication.Save(first);
+                NewSingletons();
+                WordvoteApp.TheApplication.Open(first);
+
+                Assert.Equal(7, WordvoteApp.TheFactory.TheQuiz.Items.Count);
+                Assert.Single(WordvoteApp.TheRegister.Players);
+                Assert.Single(WordvoteApp.TheRegister.Identities);
+                Assert.Equal(6, WordvoteApp.TheFactory.TheGame.Records.Count);
+                Assert.Same(WordvoteApp.TheRegister.Players[0], WordvoteApp.TheFactory.TheGame.Records[0].Player);
+                Assert.True(WordvoteApp.TheApplication.IsSaved);
+
+                WordvoteApp.TheApplication.Save(second);
+                Assert.Equal(File.ReadAllText(first), File.ReadAllText(second));
+            }
+            finally
+            {
+                File.Delete(first);
+                File.Delete(second);
+            }
+        }
+
+        /// <summary>
+        /// Job 2: a character the handset cannot show is reported; the same item without it is clean.
+        /// </summary>
+        [Fact]
+        public void CharacterTheHandsetCannotShowIsReported()
+        {
+            var item = CapitalQuestion("Capital of 中国?");
+            item.TestForErrors();
+            Assert.Contains("中", item.ErrorReport);
+
+            item.Question = "Capital of China?";
+            item.TestForErrors();
+            Assert.Null(item.ErrorReport);
+        }
+
+        // TODO (lead, once 002 and its base-station stand-in exist): setting WordvoteApp.ActiveGame
+        // to TheFactory.NullGame powers the handsets off, and to TheFactory.TheGame builds the vote
+        // pages on the stand-in. The build runs on a background thread (it may wait out the 15 s gap
+        // between initialisations), so the test waits for the stand-in to receive the packets.
+    }
+}
