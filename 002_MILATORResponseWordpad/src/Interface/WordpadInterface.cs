@@ -364,7 +364,8 @@ namespace MILATOR.Response.Wordpad.Interface
         }
 
         /// <summary>
-        /// A player who moved zone gets the whole page, one who stayed the page's update for hint.
+        /// A player who moved zone, or who is refreshed without a hint, gets the whole page; one who
+        /// stayed gets the page's update for hint.
         /// </summary>
         public void OnWordpadEventUpdate(WordpadPlayer player, object hint)
         {
@@ -380,7 +381,7 @@ namespace MILATOR.Response.Wordpad.Interface
                 Zone drawn;
                 bool isSameZone = drawnZones.TryGetValue(node.MacAddress, out drawn) && drawn == zone;
                 drawnZones[node.MacAddress] = zone;
-                if (isSameZone)
+                if (isSameZone && hint != null)
                 {
                     PaintStream update = zone.Page.BuildUpdate(player, hint);
                     if (!update.IsEmpty)

@@ -13,6 +13,8 @@ namespace MILATOR.Wordvote.Logic
   {
     public WordVotePlayer() 
     {
+      // No order until an identity or EnsureContinuousExportOrder gives one.
+      ExportOrder = -1;
     }
 
     private int marks;

@@ -133,17 +133,24 @@ namespace MILATOR.Wordvote.Logic
 			catch (WordpadException e)
 			{
 				// Display failure message.
-				System.Windows.Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => {
-					WordvoteApp.TheWindowManager.PromptBox(Resources.MessageHardwareFailTitle, e.Message, PromptTypeEnum.Ok);
-				}));
+				ShowHardwareFailure(e.Message);
 			}
 			catch (Exception e)
 			{
 				// Display failure message.
-				System.Windows.Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => {
-					WordvoteApp.TheWindowManager.PromptBox(Resources.MessageHardwareFailTitle, e.Message, PromptTypeEnum.Ok);
-				}));
+				ShowHardwareFailure(e.Message);
 			}
+		}
+
+		/// <summary>
+		/// Kept out of BuildInterface: Mono, which has no WPF, loads the types a method uses when it
+		/// compiles the method, so the build runs in tests while this prompt is windowed only.
+		/// </summary>
+		static void ShowHardwareFailure(string message)
+		{
+			System.Windows.Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => {
+				WordvoteApp.TheWindowManager.PromptBox(Resources.MessageHardwareFailTitle, message, PromptTypeEnum.Ok);
+			}));
 		}
 
 		ZoneMap BuildZoneMap(WordvoteGame game)

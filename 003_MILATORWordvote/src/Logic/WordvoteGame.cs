@@ -280,12 +280,10 @@ namespace MILATOR.Wordvote.Logic
 
             // Determine the players new score
 
-            int scoreForPlayer = 0;
-            // When the new record carries no marks the score starts at zero rather than at the
-            // player's current marks, so the assignment further down sets the player's marks from
-            // this value alone.
+            int scoreForPlayer = newRecord.Player.Marks;
+            // A record that carries no marks leaves the player's score as it is.
             if ( newRecord.Marks != null )
-                scoreForPlayer = newRecord.Player.Marks + (int)newRecord.Marks;
+                scoreForPlayer += (int)newRecord.Marks;
 
             // Determine if this record replaces a record
             // in the current collection

@@ -51,6 +51,7 @@ namespace MILATOR.Wordvote.View {
             try {
                 try {
                     StartProgress(MILATOR.Wordvote.Properties.Resources.ProgressStartingExcel, 2);
+                    MILATOR.Wordvote.Application.WordvoteApp.TheRegister.EnsureContinuousExportOrder();
                     application = new Microsoft.Office.Interop.Excel.Application();
                     // Excel stays hidden while the sheet is built, and is shown only when the
                     // workbook is complete.
@@ -529,7 +530,7 @@ namespace MILATOR.Wordvote.View {
                     SetCell(5, 6 + column, "=COUNTIF(" + Shift('F', column) + "13:" + Shift('F', column) + "263,\"<>\")", false, ExportStylesEnum.Data, false, null);
                     break;
                 case MILATOR.Wordvote.Logic.SumModeEnum.Match:
-                    SetCell(5, 6 + column, "=COUNTIF(" + Shift('F', column) + "13:" + Shift('F', column) + "263,\"=" + Shift('F', column) + "4\")", false, ExportStylesEnum.Data, false, null);
+                    SetCell(5, 6 + column, "=COUNTIF(" + Shift('F', column) + "13:" + Shift('F', column) + "263," + Shift('F', column) + "4)", false, ExportStylesEnum.Data, false, null);
                     break;
                 }
             }

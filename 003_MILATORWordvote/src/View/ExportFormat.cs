@@ -78,21 +78,23 @@ namespace MILATOR.Wordvote.View
         {
             throw new NotSupportedException();
         }
+        /// <summary>
+        /// Held as object and drawn only in the Draw methods below, so the formats load and export
+        /// where WPF is missing (the tests under Mono).
+        /// </summary>
         public ProgressBarPage ProgressBar
         {
-            get;
-            set;
+            get { return (ProgressBarPage)this.progressBar; }
+            set { this.progressBar = value; }
         }
         protected void StartProgress(string text, int maximum)
         {
             // The position is reset even when no progress bar is attached, so ProgressPosition
             // stays consistent.
             progressPosition = 0;
-            if (this.ProgressBar == null)
+            if (this.progressBar == null)
                 return;
-            this.ProgressBar.Text = text;
-            this.ProgressBar.Maximum = maximum;
-            this.ProgressBar.Redraw();
+            this.DrawStart(text, maximum);
         }
         protected int ProgressPosition
         {
@@ -100,21 +102,35 @@ namespace MILATOR.Wordvote.View
             set
             {
                 progressPosition = value;
-                if (this.ProgressBar == null)
+                if (this.progressBar == null)
                     return;
-                this.ProgressBar.Position = value;
-                this.ProgressBar.Redraw();
+                this.DrawPosition(value);
             }
         }
         protected string ProgressText
         {
             set
             {
-                if (this.ProgressBar == null)
+                if (this.progressBar == null)
                     return;
-                this.ProgressBar.Text = value;
-                this.ProgressBar.Redraw();
+                this.DrawText(value);
             }
+        }
+        private void DrawStart(string text, int maximum)
+        {
+            this.ProgressBar.Text = text;
+            this.ProgressBar.Maximum = maximum;
+            this.ProgressBar.Redraw();
+        }
+        private void DrawPosition(int position)
+        {
+            this.ProgressBar.Position = position;
+            this.ProgressBar.Redraw();
+        }
+        private void DrawText(string text)
+        {
+            this.ProgressBar.Text = text;
+            this.ProgressBar.Redraw();
         }
         /// <summary>
         /// Turns a column letter plus an offset into a spreadsheet-style column name of one or two
@@ -199,5 +215,6 @@ namespace MILATOR.Wordvote.View
         }
 
         private int progressPosition;
+        private object progressBar;
     };
 }

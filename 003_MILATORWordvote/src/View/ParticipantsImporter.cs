@@ -37,6 +37,7 @@ namespace MILATOR.Wordvote.View
         public ParticipantsImporter()
         {
             this.Columns = 0;
+            this.ForenameColumn = this.SurnameColumn = this.UniqueIdColumn = -1;
             this.Rows = new ObservableList<RowData>();
             this.ignoredRows = new List<RowData>();
         }
@@ -50,9 +51,16 @@ namespace MILATOR.Wordvote.View
         }
 
         /// <summary>
-        /// An event fired when the importer is finished
+        /// An event fired when the importer is finished; held as a Delegate (and Frame as an object) so
+        /// the importer loads where WPF is missing (the tests under Mono)
         /// </summary>
-        public ReturnEventHandler<bool> Return;
+        public ReturnEventHandler<bool> Return
+        {
+            get { return (ReturnEventHandler<bool>)this.returnHandler; }
+            set { this.returnHandler = value; }
+        }
+
+        private Delegate returnHandler;
 
         /// <summary>
         /// Gets a value indicating whether is there text on the clipboard
@@ -235,9 +243,8 @@ namespace MILATOR.Wordvote.View
                 return;
             }
 
-            // The extension test is case-sensitive, so "XLS" files go through the text reader.
             var split = dialog.FileName.Split('.');
-            var ext = split[split.Length - 1];
+            var ext = split[split.Length - 1].ToLowerInvariant();
 
             if (ext == "xls" || ext == "xlsx")
             {
@@ -281,7 +288,13 @@ namespace MILATOR.Wordvote.View
         /// <summary>
         /// Gets or sets the import frame
         /// </summary>
-        public Frame Frame { get; set; }
+        public Frame Frame
+        {
+            get { return (Frame)this.frame; }
+            set { this.frame = value; }
+        }
+
+        private object frame;
 
         /// <summary>
         /// The excel objects
@@ -341,6 +354,26 @@ namespace MILATOR.Wordvote.View
                 throw new InvalidOperationException("Frame property must be set for excel import");
             }
 
+            var sheets = this.OpenWorkbook(fileName);
+
+            var worksheetPage = new ComboBoxPage(Resources.ImportExcelWorksheet + ":", sheets.ToArray(), 0);
+            this.Frame.Navigate(worksheetPage);
+            worksheetPage.Return = (sender, e) => this.ReadWorksheet(e.Result, maxRow =>
+                {
+                    var progressBarPage = new ProgressBarPage { Maximum = maxRow };
+                    this.Frame.Navigate(progressBarPage);
+                    return progressBarPage;
+                });
+        }
+
+        /// <summary>
+        /// Open the workbook in a hidden Excel and list its worksheets
+        /// </summary>
+        /// <param name="fileName">
+        /// The filename
+        /// </param>
+        private List<string> OpenWorkbook(string fileName)
+        {
             // Any Excel instance left from an earlier import is shut down before a new one starts.
             this.DestroyExcelObjects();
 
@@ -359,68 +392,75 @@ namespace MILATOR.Wordvote.View
                 sheets.Add(sheet.Name);
             }
 
-            var worksheetPage = new ComboBoxPage(Resources.ImportExcelWorksheet + ":", sheets.ToArray(), 0);
-            this.Frame.Navigate(worksheetPage);
-            worksheetPage.Return = (sender, e) =>
+            return sheets;
+        }
+
+        /// <summary>
+        /// Read the chosen worksheet into the rows; the pages stay in OpenExcel and showProgress, so
+        /// this runs where WPF is missing (the tests under Mono)
+        /// </summary>
+        /// <param name="workbookIndex">
+        /// The worksheet chosen, -1 if the choice was cancelled
+        /// </param>
+        /// <param name="showProgress">
+        /// Shows the progress page for the given number of rows and returns it
+        /// </param>
+        private void ReadWorksheet(int workbookIndex, Func<int, dynamic> showProgress)
+        {
+            if (workbookIndex == -1)
+            {
+                this.DestroyExcelObjects();
+                this.ImportFailed();
+                return;
+            }
+
+            // load the file
+            var worksheet = (Worksheet)this.workbook.Sheets[workbookIndex + 1];
+            var maxRow = worksheet.UsedRange.Rows.Count;
+
+            var progressBarPage = showProgress(maxRow);
+
+            this.Columns = worksheet.UsedRange.Columns.Count;
+            // A header plus at least one data row is needed; one row is treated as a
+            // failure.
+            if (maxRow < 2 || this.Columns < 1)
+            {
+                this.DestroyExcelObjects();
+                this.ImportFailed();
+                return;
+            }
+
+            this.Rows.Clear();
+            // Excel rows and columns are 1-based; rowData stays 0-based, hence j + 1.
+            for (int i = 1; i <= maxRow; i++)
+            {
+                progressBarPage.Text = string.Format(Resources.ProgressImportRow, i);
+                var rowData = new string[this.Columns];
+                bool isNotEmpty = false;
+                for (int j = 0; j < this.Columns; j++)
                 {
-                    if (e.Result == -1)
+                    rowData[j] = worksheet.UsedRange[i, j + 1].Text;
+                    if (!string.IsNullOrWhiteSpace(rowData[j]))
                     {
-                        this.DestroyExcelObjects();
-                        this.ImportFailed();
-                        return;
+                        isNotEmpty = true;
                     }
+                }
 
-                    var workbookIndex = e.Result;
+                // Fully blank rows are dropped, so Rows can hold fewer entries than
+                // maxRow.
+                if (isNotEmpty)
+                {
+                    this.Rows.Add(new RowData(rowData));
+                }
 
-                    // load the file
-                    var worksheet = (Worksheet)this.workbook.Sheets[workbookIndex + 1];
-                    var maxRow = worksheet.UsedRange.Rows.Count;
+                progressBarPage.Position = i;
+            }
 
-                    var progressBarPage = new ProgressBarPage { Maximum = maxRow };
-                    this.Frame.Navigate(progressBarPage);
+            // Excel is closed before the preview so it does not stay open while the
+            // teacher decides.
+            this.DestroyExcelObjects();
 
-                    this.Columns = worksheet.UsedRange.Columns.Count;
-                    // A header plus at least one data row is needed; one row is treated as a
-                    // failure.
-                    if (maxRow < 2 || this.Columns < 1)
-                    {
-                        this.DestroyExcelObjects();
-                        this.ImportFailed();
-                        return;
-                    }
-
-                    this.Rows.Clear();
-                    // Excel rows and columns are 1-based; rowData stays 0-based, hence j + 1.
-                    for (int i = 1; i <= maxRow; i++)
-                    {
-                        progressBarPage.Text = string.Format(Resources.ProgressImportRow, i);
-                        var rowData = new string[this.Columns];
-                        bool isNotEmpty = false;
-                        for (int j = 0; j < this.Columns; j++)
-                        {
-                            rowData[j] = worksheet.UsedRange[i, j + 1].Text;
-                            if (!string.IsNullOrWhiteSpace(rowData[j]))
-                            {
-                                isNotEmpty = true;
-                            }
-                        }
-
-                        // Fully blank rows are dropped, so Rows can hold fewer entries than
-                        // maxRow.
-                        if (isNotEmpty)
-                        {
-                            this.Rows.Add(new RowData(rowData));
-                        }
-
-                        progressBarPage.Position = i;
-                    }
-
-                    // Excel is closed before the preview so it does not stay open while the
-                    // teacher decides.
-                    this.DestroyExcelObjects();
-
-                    this.ImportSuccess();
-                };
+            this.ImportSuccess();
         }
 
         /// <summary>
@@ -533,13 +573,25 @@ namespace MILATOR.Wordvote.View
 
             if (filtered)
             {
-                WordvoteApp.TheWindowManager.PromptBox(Resources.ImportParticipantsHeading, string.Format(Resources.MessageImportFilterErrorBody, WordpadString.FilterForTypingExclusions), PromptTypeEnum.Ok);
+                PromptWarning(string.Format(Resources.MessageImportFilterErrorBody, WordpadString.FilterForTypingExclusions));
             }
 
             if (overrun)
             {
-                WordvoteApp.TheWindowManager.PromptBox(Resources.ImportParticipantsHeading, Resources.MessageImportOverrunErrorBody, PromptTypeEnum.Ok);
+                PromptWarning(Resources.MessageImportOverrunErrorBody);
             }
+        }
+
+        /// <summary>
+        /// Show an import warning; the prompt is WPF, so it is kept out of ImportIdentities, which
+        /// then runs where WPF is missing (the tests under Mono)
+        /// </summary>
+        /// <param name="body">
+        /// The warning
+        /// </param>
+        private static void PromptWarning(string body)
+        {
+            WordvoteApp.TheWindowManager.PromptBox(Resources.ImportParticipantsHeading, body, PromptTypeEnum.Ok);
         }
 
         /// <summary>

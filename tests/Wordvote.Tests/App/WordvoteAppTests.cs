@@ -98,10 +98,5 @@ namespace MILATOR.Tests.App
             item.TestForErrors();
             Assert.Null(item.ErrorReport);
         }
-
-        // TODO (lead, once 002 and its base-station stand-in exist): setting WordvoteApp.ActiveGame
-        // to TheFactory.NullGame powers the handsets off, and to TheFactory.TheGame builds the vote
-        // pages on the stand-in. The build runs on a background thread (it may wait out the 15 s gap
-        // between initialisations), so the test waits for the stand-in to receive the packets.
     }
 }

@@ -113,13 +113,15 @@ namespace MILATOR.Tests.Wordpad
             Assert.Equal(new byte[] { (byte)Wp2Command.Call, 2, 0 }, redraw.Skip(2).Take(3).ToArray());
             Assert.Equal((byte)Wp2Command.Redraw, redraw.Last());
 
-            // Same zone: only the page's update for the hint, nothing without one.
+            // Same zone: only the page's update for the hint; refreshed without one, the whole page.
             TestPlayer player = session.Game.Player;
             session.Ui.OnWordpadEventUpdate(player, 3);
-            session.Ui.OnWordpadEventUpdate(player, null);
             station.Pump();
             Assert.Equal(new byte[] { (byte)Wp2Command.ListSelect, 3, 0 }, station.Received(Wp2Protocol.Stream, Mac).Last());
-            Assert.Equal(2, station.Received(Wp2Protocol.Stream, Mac).Count);
+            session.Ui.OnWordpadEventUpdate(player, null);
+            station.Pump();
+            Assert.Equal((byte)Wp2Command.Clear, station.Received(Wp2Protocol.Stream, Mac).Last()[0]);
+            Assert.Equal(3, station.Received(Wp2Protocol.Stream, Mac).Count);
 
             // Another zone, and a handset asking for an update, get the whole page again.
             player.CurrentZone = session.Map.AddZone(session.Page, null);
@@ -127,8 +129,8 @@ namespace MILATOR.Tests.Wordpad
             station.RequestUpdate(Mac);
             station.Deliver();
             station.Pump();
-            Assert.Equal(4, station.Received(Wp2Protocol.Stream, Mac).Count);
-            Assert.All(station.Received(Wp2Protocol.Stream, Mac).Skip(2), s => Assert.Equal((byte)Wp2Command.Clear, s[0]));
+            Assert.Equal(5, station.Received(Wp2Protocol.Stream, Mac).Count);
+            Assert.All(station.Received(Wp2Protocol.Stream, Mac).Skip(3), s => Assert.Equal((byte)Wp2Command.Clear, s[0]));
             Assert.Equal("update " + Mac, session.Game.Calls.Last());
         }
 
