@@ -94,7 +94,6 @@ namespace MILATOR.Response.Wordpad.Device
             connectedPath = null;
             // Closing aborts the device threads, which leave the device in Error, i.e. unavailable.
             Device.Dispose();
-            Device.Status = WordpadStatusEnum.Unknown;
         }
 
         private void Connect(string path)

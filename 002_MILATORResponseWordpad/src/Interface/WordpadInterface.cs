@@ -124,11 +124,6 @@ namespace MILATOR.Response.Wordpad.Interface
                 RequireCharacters(line.Text);
             }
 
-            int memory = uploads.Sum(s => s.ToBytes().Length) + FontHelper.Sizes.Sum(s => FontBytes(s).Length);
-            if (memory > Wp2Protocol.HandsetMemory)
-            {
-                throw new WordpadMemoryException();
-            }
         }
 
         /// <summary>
@@ -195,6 +190,13 @@ namespace MILATOR.Response.Wordpad.Interface
             if (loadedCharacters.Count > Wp2Protocol.MaxGlyphs)
             {
                 throw new WordpadFontException();
+            }
+
+            // Checked here, inside the factory's guard, with the fonts as finally loaded.
+            int memory = uploads.Sum(s => s.ToBytes().Length) + FontHelper.Sizes.Sum(s => FontBytes(s).Length);
+            if (memory > Wp2Protocol.HandsetMemory)
+            {
+                throw new WordpadMemoryException();
             }
 
             if (!SendModePacket(ModeEnum.Session))

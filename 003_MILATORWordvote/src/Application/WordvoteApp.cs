@@ -6,6 +6,7 @@ using System.Windows.Threading;
 using MILATOR.Response.Wordpad.Device;
 using MILATOR.Wordvote.Logic;
 using MILATOR.Wordvote.Logic.Registers;
+using MILATOR.Wordvote.Toolbox;
 using MILATOR.Wordvote.View;
 
 namespace MILATOR.Wordvote.Application
@@ -61,7 +62,11 @@ namespace MILATOR.Wordvote.Application
         {
             lock (interfaceLock)
             {
-                TheFactory.BuildInterfaces(game);
+                // A build that waited behind a later switch is skipped, so the last game set wins.
+                if (game == activeGame)
+                {
+                    TheFactory.BuildInterfaces(game);
+                }
             }
             // The Small window shows its "starting" text until the vote game's interface is built.
             if (game == TheFactory.TheGame && TheWindowManager != null)
@@ -86,6 +91,7 @@ namespace MILATOR.Wordvote.Application
             }
             Thread.CurrentThread.CurrentUICulture = CultureInfo.GetCultureInfo(localeId);
 
+            ThreadManager.MainDispatcher = Dispatcher.CurrentDispatcher;
             var application = new System.Windows.Application();
             application.DispatcherUnhandledException += OnDispatcherUnhandledException;
             AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;
@@ -110,6 +116,9 @@ namespace MILATOR.Wordvote.Application
             ActiveGame = TheFactory.NullGame;
 
             application.Run();
+
+            // The base station's threads would keep the process alive.
+            TheDeviceManager.Device.Dispose();
         }
 
         private static void OnDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)

@@ -164,6 +164,8 @@ namespace MILATOR.Wordvote.Application
             }
             WordvoteApp.TheFactory.CurrentFileName = fileName;
             SetAllSaved();
+            // Again behind the change notices that the read queued on the main thread.
+            ThreadManager.DispatchToMain(SetAllSaved);
         }
 
         /// <summary>

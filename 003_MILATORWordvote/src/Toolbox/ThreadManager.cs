@@ -15,10 +15,10 @@ namespace MILATOR.Wordvote.Toolbox
     public class ThreadManager
     {
         /// <summary>
-        /// The dispatcher of the thread that first dispatches, which in the app is the main thread:
-        /// the quiz and the windows are set up there before any handset thread runs.
+        /// The main thread's dispatcher, set at start (WordvoteApp.Main); where it is not set, the
+        /// dispatcher of the thread that first dispatches.
         /// </summary>
-        private static Dispatcher mainDispatcher;
+        public static Dispatcher MainDispatcher { get; set; }
 
         private readonly ThreadEnum threadType;
         private readonly int delay;
@@ -61,12 +61,12 @@ namespace MILATOR.Wordvote.Toolbox
         /// </summary>
         public static void DispatchToMain(Action action)
         {
-            if (mainDispatcher == null)
+            if (MainDispatcher == null)
             {
-                mainDispatcher = Dispatcher.CurrentDispatcher;
+                MainDispatcher = Dispatcher.CurrentDispatcher;
             }
 
-            mainDispatcher.BeginInvoke(action);
+            MainDispatcher.BeginInvoke(DispatcherPriority.Normal, action);
         }
     }
 }

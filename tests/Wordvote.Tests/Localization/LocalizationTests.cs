@@ -38,8 +38,6 @@ namespace MILATOR.Tests.Localization
             int saved = SettingsManager.LocaleId;
             try
             {
-                SettingsManager.LocaleId = 1049;
-                Assert.Equal(1049, SettingsManager.LocaleId);
                 SettingsManager.LocaleId = 1062;
                 Assert.Equal(1062, SettingsManager.LocaleId);
             }

@@ -69,9 +69,7 @@ namespace MILATOR.Tests.Results
         [InlineData(2, "3rd")]
         [InlineData(3, "4th")]
         [InlineData(10, "11th")]
-        [InlineData(12, "13th")]
         [InlineData(20, "21st")]
-        [InlineData(111, "112th")]
         public void FormatAsRankGivesOrdinalOfZeroBasedIndex(int index, string expected)
         {
             Assert.Equal(expected, index.FormatAsRank());

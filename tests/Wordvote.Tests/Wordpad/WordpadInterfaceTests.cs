@@ -152,8 +152,11 @@ namespace MILATOR.Tests.Wordpad
             session.Ui.InitialiseFonts(0);
             Assert.Throws<WordpadFontException>(() => session.Ui.InitialiseSession());
 
+            page.Names = "Jānis";
             page.FieldSize = 14000;
-            Assert.Throws<WordpadMemoryException>(() => session.Ui.CreateInterfaceUnits());
+            session.Ui.CreateInterfaceUnits();
+            session.Ui.InitialiseFonts(0);
+            Assert.Throws<WordpadMemoryException>(() => session.Ui.InitialiseSession());
         }
     }
 }
