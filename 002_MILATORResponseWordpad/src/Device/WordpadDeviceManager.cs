@@ -14,22 +14,22 @@ namespace MILATOR.Response.Wordpad.Device
         private string connectedPath;
 
         /// <summary>
-        /// Looks for the base station on its HID path at once.
+        /// The base station on its HID path, first looked for by OnWmDeviceChangeInserted once the
+        /// status listeners are attached.
         /// </summary>
         public WordpadDeviceManager() : this(null)
         {
         }
 
         /// <summary>
-        /// With createDevice, the manager takes the device it makes (one that needs no HID path,
-        /// such as the base-station stand-in) as connected; with null it looks for the base station.
+        /// With createDevice, the manager takes the device it makes (one that needs no HID path)
+        /// as connected; with null it uses the base station on its HID path.
         /// </summary>
         public WordpadDeviceManager(Func<WordpadDeviceManager, WordpadDevice> createDevice)
         {
             if (createDevice == null)
             {
                 Device = new WordpadDevice(this);
-                Connect(null);
             }
             else
             {

@@ -1,5 +1,4 @@
 #if OFFICE_STANDINS
-// Builds without Office (not Windows) find the PowerPoint stand-in in the stand-ins' table of running objects.
 using ActiveObjects = Office.Stubs.RunningObjectTable;
 #else
 using ActiveObjects = System.Runtime.InteropServices.Marshal;

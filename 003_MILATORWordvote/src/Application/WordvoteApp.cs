@@ -12,10 +12,7 @@ using MILATOR.Wordvote.View;
 namespace MILATOR.Wordvote.Application
 {
     /// <summary>
-    /// Starts the program and holds its single instances. The logic reads these members in tests
-    /// under Mono, which has no WPF: no field of this class has a WPF type, and WPF calls sit in
-    /// methods that only the windowed program runs (Mono loads a method's types when it compiles
-    /// the method).
+    /// Starts the program and holds its single instances.
     /// </summary>
     internal static class WordvoteApp
     {
@@ -65,7 +62,16 @@ namespace MILATOR.Wordvote.Application
                 // A build that waited behind a later switch is skipped, so the last game set wins.
                 if (game == activeGame)
                 {
-                    TheFactory.BuildInterfaces(game);
+                    // An error on this thread would end the program: it is reported as one on the
+                    // main thread is.
+                    try
+                    {
+                        TheFactory.BuildInterfaces(game);
+                    }
+                    catch (Exception e)
+                    {
+                        ServiceManager.QueryErrorReport(e.ToString());
+                    }
                 }
             }
             // The Small window shows its "starting" text until the vote game's interface is built.
@@ -111,6 +117,9 @@ namespace MILATOR.Wordvote.Application
 
             TheDeviceManager.AttachDeviceStatusListener(TheFactory);
             ThePowerPointManager.AttachPowerPointListener(TheWindowManager);
+            // The first look for the base station, once the factory and the windows listen for
+            // its status, as when it is plugged in later.
+            TheDeviceManager.OnWmDeviceChangeInserted(null, null);
 
             // The handsets are powered off while no vote runs.
             ActiveGame = TheFactory.NullGame;

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Xml;
 using MILATOR.Wordvote.Properties;
 using MILATOR.Wordvote.Toolbox;
+using MILATOR.Wordvote.View;
 
 namespace MILATOR.Wordvote.Application
 {
@@ -88,6 +89,8 @@ namespace MILATOR.Wordvote.Application
         /// </summary>
         public void OnFileSave()
         {
+            // As at the start of a vote, the editors' last changes are pulled into the quiz first.
+            WordvoteApp.TheWindowManager.Questions.UpdateQuizFromUserInterface();
             string fileName = WordvoteApp.TheFactory.CurrentFileName;
             if (fileName == null)
             {
@@ -108,7 +111,14 @@ namespace MILATOR.Wordvote.Application
             {
                 dialog.Filter = FileFilter;
                 if (dialog.ShowDialog(owner) != DialogResult.OK) return;
-                Open(dialog.FileName);
+                try
+                {
+                    Open(dialog.FileName);
+                }
+                catch (Exception)
+                {
+                    WordvoteApp.TheWindowManager.PromptBox(Path.GetFileName(dialog.FileName), Resources.MessageOpenFailedBody, PromptTypeEnum.Ok);
+                }
             }
             WordvoteApp.TheWindowManager.Questions.CreateUserInterfaceFromQuiz();
         }
@@ -138,11 +148,36 @@ namespace MILATOR.Wordvote.Application
 
         /// <summary>
         /// Reads into the live quiz, register and game in file order, so the quiz and the register
-        /// are in place before the records look up their items and players.
+        /// are in place before the records look up their items and players. A file that cannot be
+        /// read leaves an empty quiz, register and game with no current file, so nothing half read
+        /// is saved over any file, and the error is thrown on.
         /// </summary>
         public void Open(string fileName)
         {
             WordvoteApp.TheFactory.TheGame.Reset();
+            try
+            {
+                Read(fileName);
+                WordvoteApp.TheFactory.CurrentFileName = fileName;
+            }
+            catch (Exception)
+            {
+                WordvoteApp.TheFactory.TheGame.Reset();
+                WordvoteApp.TheFactory.TheQuiz.Items.Clear();
+                WordvoteApp.TheRegister.Clear();
+                WordvoteApp.TheFactory.CurrentFileName = null;
+                throw;
+            }
+            finally
+            {
+                SetAllSaved();
+                // Again behind the change notices that the read queued on the main thread.
+                ThreadManager.DispatchToMain(SetAllSaved);
+            }
+        }
+
+        private static void Read(string fileName)
+        {
             using (var xml = new XmlTextReader(fileName))
             {
                 if (xml.GoToElement(RootElement, null) == null)
@@ -162,10 +197,6 @@ namespace MILATOR.Wordvote.Application
                         throw new XmlException("unexpected element <" + element + ">");
                 }
             }
-            WordvoteApp.TheFactory.CurrentFileName = fileName;
-            SetAllSaved();
-            // Again behind the change notices that the read queued on the main thread.
-            ThreadManager.DispatchToMain(SetAllSaved);
         }
 
         /// <summary>

@@ -46,8 +46,7 @@ namespace MILATOR.Wordvote.Logic
             this.SourceItem = sourceItem;
             this.TextSubmission = textSubmission;
             this.DelayTime = delayTime;
-            // The mark is computed once here from the submitted text; a record built by the
-            // parameterless constructor and then Read never sets it, so Marks stays zero.
+            // The mark is computed once from the submitted text, here or at the end of Read.
             this.marks = sourceItem.Mark(textSubmission);
         }
 
@@ -148,6 +147,7 @@ namespace MILATOR.Wordvote.Logic
                 {
                     // A null element means the closing tag was reached, which is the normal way
                     // out.
+                    this.marks = this.AcceptedAnswerSourceItem.Mark(this.TextSubmission);
                     return;
                 }
 

@@ -19,7 +19,7 @@ namespace MILATOR.Wordvote.Logic
 			RankedSubitems = rankedSubItems;
 			DelayTime = delayTime;
 
-			// Marks are computed once here, from the ranked order given at construction.
+			// Marks are computed once, from the ranked order given here or read in Read.
 			marks = sourceItem.Mark(rankedSubItems);
 		}
 
@@ -99,6 +99,7 @@ namespace MILATOR.Wordvote.Logic
 						throw new XmlException("wrong number of rank subitems");
 
 					RankedSubitems = ranks.ToArray();
+					marks = ((RankOrderItem)SourceItem).Mark(RankedSubitems);
 					return;
 				}
 

@@ -10,8 +10,8 @@ using MILATOR.Wordvote.Toolbox;
 namespace MILATOR.Wordvote.Logic
 {
     /// <summary>
-    /// Record for one player's answer to a multiple-choice item; the mark is computed once at
-    /// construction and cached.
+    /// Record for one player's answer to a multiple-choice item; the mark is computed once, when
+    /// the record is made or read, and cached.
     /// </summary>
     internal class MultipleChoiceRecord : Record
     {
@@ -28,8 +28,6 @@ namespace MILATOR.Wordvote.Logic
             SourceItem = sourceItem;
             SelectedSubItems = selectedSubItems;
             DelayTime = delayTime;
-            // Marked here because records read from file never set this field, so they report zero
-            // marks.
             marks = sourceItem.Mark(selectedSubItems);
         }
 
@@ -133,6 +131,7 @@ namespace MILATOR.Wordvote.Logic
 
                     }
                     SelectedSubItems = selectedSubItems.ToArray();
+                    marks = ((MultipleChoiceItem)SourceItem).Mark(SelectedSubItems);
                     return;
                 }
 

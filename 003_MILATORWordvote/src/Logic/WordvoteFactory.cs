@@ -143,8 +143,8 @@ namespace MILATOR.Wordvote.Logic
 		}
 
 		/// <summary>
-		/// Kept out of BuildInterface: Mono, which has no WPF, loads the types a method uses when it
-		/// compiles the method, so the build runs in tests while this prompt is windowed only.
+		/// Shows the failure to the teacher on the main thread, as the build runs on a thread of its
+		/// own.
 		/// </summary>
 		static void ShowHardwareFailure(string message)
 		{

@@ -144,7 +144,7 @@ namespace MILATOR.Wordvote.Logic
         }
 
         /// <summary>
-        /// Removes a record
+        /// Removes a record, and its marks from the player's score
         /// </summary>
         /// <param name="record">A reference of the record to remove.</param>
         public void RemoveRecord( Record record )
@@ -153,6 +153,8 @@ namespace MILATOR.Wordvote.Logic
 			{
 				Records.Remove(record);
 			}
+            if ( record.Marks != null )
+                record.Player.Marks -= (int)record.Marks;
         }
 
         /// <summary>
@@ -232,7 +234,12 @@ namespace MILATOR.Wordvote.Logic
         public void Reset()
         {
 			lock ( Records )
+			{
+				// The results of the items answered so far are out of date once their records go.
+				foreach (Record record in Records)
+					record.SourceItem.HasChanged = true;
 	            Records.Clear();
+			}
 
             recordCountByItem.Clear();
 

@@ -339,6 +339,12 @@ namespace MILATOR.Wordvote.Properties {
             }
         }
         
+        internal static string MessageOpenFailedBody {
+            get {
+                return ResourceManager.GetString("MessageOpenFailedBody", resourceCulture);
+            }
+        }
+        
         internal static string MessagePowerPointDetectedBody {
             get {
                 return ResourceManager.GetString("MessagePowerPointDetectedBody", resourceCulture);

@@ -79,8 +79,7 @@ namespace MILATOR.Wordvote.View
             throw new NotSupportedException();
         }
         /// <summary>
-        /// Held as object and drawn only in the Draw methods below, so the formats load and export
-        /// where WPF is missing (the tests under Mono).
+        /// The page that shows the export's progress, if any; drawn by the Draw methods below.
         /// </summary>
         public ProgressBarPage ProgressBar
         {

@@ -51,8 +51,7 @@ namespace MILATOR.Wordvote.View
         }
 
         /// <summary>
-        /// An event fired when the importer is finished; held as a Delegate (and Frame as an object) so
-        /// the importer loads where WPF is missing (the tests under Mono)
+        /// An event fired when the importer is finished
         /// </summary>
         public ReturnEventHandler<bool> Return
         {
@@ -396,8 +395,7 @@ namespace MILATOR.Wordvote.View
         }
 
         /// <summary>
-        /// Read the chosen worksheet into the rows; the pages stay in OpenExcel and showProgress, so
-        /// this runs where WPF is missing (the tests under Mono)
+        /// Read the chosen worksheet into the rows
         /// </summary>
         /// <param name="workbookIndex">
         /// The worksheet chosen, -1 if the choice was cancelled
@@ -583,8 +581,7 @@ namespace MILATOR.Wordvote.View
         }
 
         /// <summary>
-        /// Show an import warning; the prompt is WPF, so it is kept out of ImportIdentities, which
-        /// then runs where WPF is missing (the tests under Mono)
+        /// Show an import warning
         /// </summary>
         /// <param name="body">
         /// The warning

@@ -383,6 +383,11 @@ namespace MILATOR.Wordvote.View
         // The tab and its quiz item are removed together so tab positions keep matching quiz
         // indices.
         WordvoteApp.TheFactory.TheQuiz.Items.Remove(control.LinkedItem);
+        // Its answers go with it, so no record is left pointing at a question that is gone.
+        foreach (Record record in WordvoteApp.TheFactory.TheGame.Records.FindAll(r => r.SourceItem == control.LinkedItem))
+        {
+          WordvoteApp.TheFactory.TheGame.RemoveRecord(record);
+        }
 
         // create new question field if required
         if (this.QuestionTabs.Items.Count == 0)
@@ -399,7 +404,8 @@ namespace MILATOR.Wordvote.View
           if (control != null)
           {
             // Only question tabs are renumbered, so the "+" header stays as it is; removing tab 2
-            // of 3 turns "3" into "2".
+            // of 3 turns "3" into "2". TabIndex is the zero-based position the drag code uses.
+            item.TabIndex = newIndex - 1;
             item.Header = (newIndex++).ToString();
           }
         }

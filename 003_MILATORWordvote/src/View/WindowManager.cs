@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Windows.Threading;
 using MILATOR.Wordvote.Application;
+using MILATOR.Wordvote.Logic.Registers;
 using MILATOR.Wordvote.Properties;
 
 namespace MILATOR.Wordvote.View
@@ -340,6 +341,12 @@ namespace MILATOR.Wordvote.View
       }
 
       WordvoteApp.TheRegister.Players.Clear();
+      // The class list is free again for the new players to pick their names from.
+      foreach (Identity identity in WordvoteApp.TheRegister.Identities)
+      {
+        identity.IsTaken = false;
+        identity.TakenBy = null;
+      }
       
       // Check status of PowerPoint
       var status = WordvoteApp.ThePowerPointManager.LaunchStatus;

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using MILATOR.Response.Wordpad.Device;
 using MILATOR.Wordvote.Application;
 using MILATOR.Wordvote.Logic;
@@ -26,7 +27,7 @@ namespace MILATOR.Tests.App
 
         /// <summary>
         /// Job 1/3: one question of each type, a participant and a record per question are saved,
-        /// opened into fresh singletons and saved again: both files are the same.
+        /// opened into fresh singletons with their marks and saved again: both files are the same.
         /// </summary>
         [Fact]
         public void SavedQuizWithParticipantsAndRecordsOpensEqual()
@@ -39,7 +40,7 @@ namespace MILATOR.Tests.App
             var open = new OpenEndedItem { Question = "Favourite colour?" };
             var accepted = new AcceptedAnswerItem { Question = "Capital of Italy?" };
             accepted.Subitems.Add(new ChoiceSubitem("Rome", 2));
-            var rank = new RankOrderItem { Question = "Order these" };
+            var rank = new RankOrderItem { Question = "Order these", Marks = 4 };
             rank.Subitems.Add(new ChoiceSubitem("One", 0));
             rank.Subitems.Add(new ChoiceSubitem("Two", 0));
             var check = new CheckListItem { Question = "Pick any" };
@@ -57,7 +58,7 @@ namespace MILATOR.Tests.App
             records.Add(new NumberScaleRecord(player, scale, 4, 0));
             records.Add(new OpenEndedRecord(player, open, "Blue", 0));
             records.Add(new AcceptedAnswerRecord(player, accepted, "rome", 0));
-            records.Add(new RankOrderRecord(player, rank, new[] { 1, 0 }, 0));
+            records.Add(new RankOrderRecord(player, rank, new[] { 0, 1 }, 0));
             records.Add(new CheckListRecord(player, check, new[] { true, true }, 0));
 
             string first = Path.GetTempFileName(), second = Path.GetTempFileName();
@@ -72,6 +73,9 @@ namespace MILATOR.Tests.App
                 Assert.Single(WordvoteApp.TheRegister.Identities);
                 Assert.Equal(6, WordvoteApp.TheFactory.TheGame.Records.Count);
                 Assert.Same(WordvoteApp.TheRegister.Players[0], WordvoteApp.TheFactory.TheGame.Records[0].Player);
+                // The marks are worked out again as the records are read, and so is the total.
+                Assert.Equal(new int?[] { 1, null, null, 2, 4, null }, WordvoteApp.TheFactory.TheGame.Records.Select(r => r.Marks));
+                Assert.Equal(7, WordvoteApp.TheRegister.Players[0].Marks);
                 Assert.True(WordvoteApp.TheApplication.IsSaved);
 
                 WordvoteApp.TheApplication.Save(second);
@@ -81,6 +85,37 @@ namespace MILATOR.Tests.App
             {
                 File.Delete(first);
                 File.Delete(second);
+            }
+        }
+
+        /// <summary>
+        /// Job 3: a file cut short does not open and leaves an empty quiz with no current file, so
+        /// the next save cannot overwrite the file that was open before.
+        /// </summary>
+        [Fact]
+        public void FileCutShortLeavesAnEmptyQuizWithNoCurrentFile()
+        {
+            NewSingletons();
+            WordvoteApp.TheApplication = new WordvoteApplication();
+            WordvoteApp.TheFactory.TheQuiz.Items.Add(CapitalQuestion("Capital of France?"));
+            WordvoteApp.TheRegister.Identities.Add(new Identity { Forename = "Ann" });
+            string good = Path.GetTempFileName(), damaged = Path.GetTempFileName();
+            try
+            {
+                WordvoteApp.TheApplication.Save(good);
+                string text = File.ReadAllText(good);
+                File.WriteAllText(damaged, text.Substring(0, text.IndexOf("<" + MILATOR.Wordvote.Properties.Xml.IdentitiesElement)));
+
+                Assert.ThrowsAny<System.Exception>(() => WordvoteApp.TheApplication.Open(damaged));
+                Assert.Empty(WordvoteApp.TheFactory.TheQuiz.Items);
+                Assert.Empty(WordvoteApp.TheRegister.Identities);
+                Assert.Null(WordvoteApp.TheFactory.CurrentFileName);
+                Assert.True(WordvoteApp.TheApplication.IsSaved);
+            }
+            finally
+            {
+                File.Delete(good);
+                File.Delete(damaged);
             }
         }
 

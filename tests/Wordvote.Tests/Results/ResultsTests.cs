@@ -106,6 +106,11 @@ namespace MILATOR.Tests.Results
             Assert.Equal("A, B, C (3)", analyser.DetailedData[0].Column1);
             Assert.Equal("B, A, C (0)", analyser.DetailedData[1].Column1);
             Assert.True(analyser.IsUpToDate);
+
+            // Clear and a new vote reset the records: the item is marked changed, so its results
+            // are built again.
+            WordvoteApp.TheFactory.TheGame.Reset();
+            Assert.True(item.HasChanged);
         }
     }
 }

@@ -2,7 +2,9 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using MILATOR.Stubs;
+using MILATOR.Tests.Vote;
 using MILATOR.Wordvote.Application;
+using MILATOR.Wordvote.Logic;
 using Xunit;
 
 namespace MILATOR.Tests.Service
@@ -10,6 +12,7 @@ namespace MILATOR.Tests.Service
     /// <summary>
     /// Job 11: error reports reach the error-report service, here the stand-in at the address in this project's App.config.
     /// </summary>
+    [Collection("WordvoteApp")]
     public class ErrorReportTests
     {
         static readonly Uri Address = ErrorReportService.ReadAddress(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
@@ -36,6 +39,29 @@ namespace MILATOR.Tests.Service
         public void TerminatingReportWithNoServiceThrowsErrorReportException()
         {
             Assert.Throws<ErrorReportException>(() => ServiceManager.QueryTerminatingErrorReport("System.Exception: boom"));
+        }
+
+        /// <summary>
+        /// Job 5: a vote whose handset pages cannot be built (a scale of 21 steps) is reported from
+        /// the build's own thread, and the program goes on.
+        /// </summary>
+        [Fact]
+        public void ErrorBuildingTheHandsetPagesIsReported()
+        {
+            var service = new ErrorReportService(Address);
+            service.Start();
+            try
+            {
+                var handsets = new Handsets();
+                WordvoteApp.TheFactory.TheQuiz.Items.Add(new NumberScaleItem { Question = "How many?", ScaleMinimum = 0, ScaleMaximum = 20 });
+                WordvoteApp.ActiveGame = handsets.Game;
+                Assert.True(SpinWait.SpinUntil(() => { lock (service.Received) return service.Received.Count == 1; }, 10000));
+                Assert.Contains("ArgumentOutOfRangeException", service.Received[0].Exception);
+            }
+            finally
+            {
+                service.Stop();
+            }
         }
 
         [Fact]

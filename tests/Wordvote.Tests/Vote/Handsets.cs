@@ -62,6 +62,11 @@ namespace MILATOR.Tests.Vote
             Station.Start();
             WordvoteApp.TheFactory.NameEntryMode = mode;
             WordvoteApp.TheRegister.Players.Clear();
+            foreach (Identity identity in WordvoteApp.TheRegister.Identities)
+            {
+                identity.IsTaken = false;
+                identity.TakenBy = null;
+            }
             WordvoteApp.ActiveGame = Game;
             Game.Reset();
             Game.IsPaused = false;
