@@ -164,6 +164,7 @@ namespace MILATOR.Wordvote.Application
             {
                 WordvoteApp.TheFactory.TheGame.Reset();
                 WordvoteApp.TheFactory.TheQuiz.Items.Clear();
+                WordvoteApp.TheFactory.TheQuiz.PowerPointAttachmentId = Guid.Empty;
                 WordvoteApp.TheRegister.Clear();
                 WordvoteApp.TheFactory.CurrentFileName = null;
                 throw;
