@@ -121,6 +121,7 @@ namespace MILATOR.Wordvote.Application
                 }
             }
             WordvoteApp.TheWindowManager.Questions.CreateUserInterfaceFromQuiz();
+            WordvoteApp.TheWindowManager.Participants.UpdateNameEntryMode();
         }
 
         /// <summary>

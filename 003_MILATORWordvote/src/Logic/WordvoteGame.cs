@@ -402,8 +402,8 @@ namespace MILATOR.Wordvote.Logic
         {
             xml.WriteStartElement(PropertiesX.RecordsElement);
 
-            xml.WriteAttributeString(PropertiesX.DateAttribute, DateStarted.ToShortDateString());
-            xml.WriteAttributeString(PropertiesX.TimeAttribute, DateStarted.ToShortTimeString());
+            xml.WriteAttributeString(PropertiesX.DateAttribute, DateStarted.ToString("d", System.Globalization.CultureInfo.InvariantCulture));
+            xml.WriteAttributeString(PropertiesX.TimeAttribute, DateStarted.ToString("t", System.Globalization.CultureInfo.InvariantCulture));
 
 			lock ( Records )
 			{
@@ -419,9 +419,8 @@ namespace MILATOR.Wordvote.Logic
             string date = xml.GetAttribute(PropertiesX.DateAttribute);
             string time = xml.GetAttribute(PropertiesX.TimeAttribute);
             // The date and time are written as separate short strings by WriteRecords and joined
-            // again here. Parsing uses the current culture on both sides, so a file must be loaded
-            // under the culture it was saved with.
-            DateStarted = System.DateTime.Parse(date + " " + time);
+            // again here, in the invariant culture on both sides, so a file opens on any computer.
+            DateStarted = System.DateTime.Parse(date + " " + time, System.Globalization.CultureInfo.InvariantCulture);
 
             Record[] records = new Record[AllowedRecordTypes.Length];
 

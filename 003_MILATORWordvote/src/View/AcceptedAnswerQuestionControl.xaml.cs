@@ -51,7 +51,7 @@ namespace MILATOR.Wordvote.View
                 }
             };
 
-            // Every answer box and marks spinner sets the dirty flag; a new row added to the
+            // Every answer box, marks spinner and check box sets the dirty flag; a new row added to the
             // layout needs its own handler here or its edits won't be saved on focus loss.
             QuestionTextBox.TextChanged += (sender, e) => IsChanged = true;
             AnswerA.TextChanged += (sender, e) => IsChanged = true;
@@ -71,6 +71,11 @@ namespace MILATOR.Wordvote.View
             MarksF.ValueChanged += (sender, e) => IsChanged = true;
             MarksG.ValueChanged += (sender, e) => IsChanged = true;
             MarksH.ValueChanged += (sender, e) => IsChanged = true;
+
+            CaseCheck.Click += (sender, e) => IsChanged = true;
+            PunctuationCheck.Click += (sender, e) => IsChanged = true;
+            WordEndingsCheck.Click += (sender, e) => IsChanged = true;
+            StopWordsCheck.Click += (sender, e) => IsChanged = true;
 
             // Up and Down arrows walk the chain question, A to H; there is no Up from the question
             // and no Down from H.

@@ -40,8 +40,7 @@ namespace MILATOR.Wordvote.View {
 			};
 
 			#region IsChanged
-			// Only question, answer and mark edits set IsChanged; a change to ChoicesAllowed alone
-			// does not, so it is saved only along with another edit.
+			// Every box of the editor sets IsChanged.
 			QuestionTextBox.TextChanged += (sender, e) => { IsChanged = true; };
 			AnswerA.TextChanged += (sender, e) => { IsChanged = true; };
 			AnswerB.TextChanged += (sender, e) => { IsChanged = true; };
@@ -59,6 +58,7 @@ namespace MILATOR.Wordvote.View {
 			MarksF.ValueChanged += (sender, e) => { IsChanged = true; };
 			MarksG.ValueChanged += (sender, e) => { IsChanged = true; };
 			MarksH.ValueChanged += (sender, e) => { IsChanged = true; };
+			ChoicesAllowed.ValueChanged += (sender, e) => { IsChanged = true; };
 			#endregion
 			#region Keys
 			// Up and Down step between the question box and answers A to H; Up on the question box

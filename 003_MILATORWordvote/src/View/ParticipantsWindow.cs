@@ -190,6 +190,7 @@ namespace MILATOR.Wordvote.View
             // players that no longer exist.
             WordvoteApp.TheFactory.TheGame.Reset();
             WordvoteApp.TheRegister.Clear();
+            this.UpdateNameEntryMode();
         }
 
         #endregion

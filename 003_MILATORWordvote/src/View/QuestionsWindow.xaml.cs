@@ -308,9 +308,9 @@ namespace MILATOR.Wordvote.View
     {
       QuizGroup quiz = WordvoteApp.TheFactory.TheQuiz;
 
-      // Clearing also drops the selector tab, so showNewQuestionTab no longer matches the tabs
-      // until AddNewQuestion runs again.
+      // Clearing also drops the selector tab, so an empty quiz gets a new one below.
       this.QuestionTabs.Items.Clear();
+      this.showNewQuestionTab = false;
       foreach (Item item in quiz.Items)
       {
         // Each item names its own control type, which must have a public parameterless constructor

@@ -340,14 +340,6 @@ namespace MILATOR.Wordvote.View
         if (prompt == PromptReturnEnum.No) return;
       }
 
-      WordvoteApp.TheRegister.Players.Clear();
-      // The class list is free again for the new players to pick their names from.
-      foreach (Identity identity in WordvoteApp.TheRegister.Identities)
-      {
-        identity.IsTaken = false;
-        identity.TakenBy = null;
-      }
-      
       // Check status of PowerPoint
       var status = WordvoteApp.ThePowerPointManager.LaunchStatus;
       PromptReturnEnum result;
@@ -400,6 +392,13 @@ namespace MILATOR.Wordvote.View
       }
       else
       {
+        WordvoteApp.TheRegister.Players.Clear();
+        // The class list is free again for the new players to pick their names from.
+        foreach (Identity identity in WordvoteApp.TheRegister.Identities)
+        {
+          identity.IsTaken = false;
+          identity.TakenBy = null;
+        }
         try
         {
           WordvoteApp.TheFactory.StartTheGame();

@@ -45,6 +45,9 @@ namespace MILATOR.Wordvote.View
             this.QuestionTextBox.TextChanged += delegate(object sender, TextChangedEventArgs e) {
                 this.IsChanged = true;
             }; // TextChanged
+            this.Marks.ValueChanged += delegate(object sender, RoutedEventArgs e) {
+                this.IsChanged = true;
+            }; // ValueChanged
 
             // Set up rank order numbers
             Text1.Text = (0).FormatAsRank();
@@ -274,8 +277,6 @@ namespace MILATOR.Wordvote.View
                 // Using local variable for question text box and numeric because
                 // those values are fine and already known.
                 ROI.Question = this.QuestionTextBox.Text;
-                // The Marks value is read only as part of a save, and a save happens only after a
-                // text edit has set IsChanged.
                 ROI.Marks = this.Marks.Value;
                 
                 // Clear out the list in the linked item. We only clear out the subitems and

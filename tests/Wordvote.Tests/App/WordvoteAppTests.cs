@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using MILATOR.Response.Wordpad.Device;
 using MILATOR.Wordvote.Application;
 using MILATOR.Wordvote.Logic;
@@ -116,6 +118,36 @@ namespace MILATOR.Tests.App
             {
                 File.Delete(good);
                 File.Delete(damaged);
+            }
+        }
+
+        /// <summary>
+        /// Job 3: a file saved after a vote under English (United States) opens under Russian with
+        /// the same date and time.
+        /// </summary>
+        [Fact]
+        public void FileSavedUnderOneCultureOpensUnderAnother()
+        {
+            NewSingletons();
+            WordvoteApp.TheApplication = new WordvoteApplication();
+            WordvoteApp.TheFactory.TheGame.Start();
+            System.DateTime started = WordvoteApp.TheFactory.TheGame.DateStarted;
+            var saved = Thread.CurrentThread.CurrentCulture;
+            string file = Path.GetTempFileName();
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+                WordvoteApp.TheApplication.Save(file);
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("ru-RU");
+                NewSingletons();
+                WordvoteApp.TheApplication.Open(file);
+
+                Assert.Equal(started.AddTicks(-(started.Ticks % System.TimeSpan.TicksPerMinute)), WordvoteApp.TheFactory.TheGame.DateStarted);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = saved;
+                File.Delete(file);
             }
         }
 
