@@ -37,8 +37,8 @@ namespace MILATOR.Response.Wordpad.Device
         private Queue<DataPacket> bufferedOutData = new Queue<DataPacket>();
 
         /// <summary>
-        /// Manual reset, so a Set between the writer's Reset and WaitOne is not lost and the writer
-        /// wakes for the new packet.
+        /// Manual reset, and reset by the writer before it looks at the queues, so a packet queued
+        /// after that look leaves the handle set and the writer wakes for it.
         /// </summary>
         protected EventWaitHandle outQueueActiveHandle = new EventWaitHandle(false, EventResetMode.ManualReset);
 
@@ -385,6 +385,9 @@ namespace MILATOR.Response.Wordpad.Device
                 isPacketAborted = false;
                 while (true)
                 {
+                    // Reset before looking at the queue, so a packet queued after the look sets
+                    // the handle again and the wait below returns at once.
+                    this.packetProcessSleepHandle.Reset();
                     var bufferedPacket = DequeueIncomingPacket();
                     if (bufferedPacket != null)
                     {
@@ -395,9 +398,6 @@ namespace MILATOR.Response.Wordpad.Device
                         // The flag is read by WaitForOutSleep to tell that dispatch has drained
                         // the in queue.
                         this.isOutSleeping = true;
-                        // Reset then wait: a Set arriving between these two calls is lost until
-                        // the next packet, leaving a queued packet waiting.
-                        this.packetProcessSleepHandle.Reset();
                         this.packetProcessSleepHandle.WaitOne();
                         this.isOutSleeping = false;
                     }
@@ -667,6 +667,8 @@ namespace MILATOR.Response.Wordpad.Device
                 while (true)
                 {
                     DataPacket packet = null;
+                    // Reset before looking at the queues, as in PacketProcess.
+                    outQueueActiveHandle.Reset();
                     // Unbuffered packets always take priority over buffered ones.
                     packet = DequeueOutgoingPacket();
                     if (packet == null)
@@ -676,7 +678,6 @@ namespace MILATOR.Response.Wordpad.Device
 
                     if (packet == null)
                     {
-                        outQueueActiveHandle.Reset();
                         outQueueActiveHandle.WaitOne();
                     }
                     else

@@ -216,13 +216,13 @@ namespace MILATOR.Wordvote.Application
         {
             get
             {
-                // Counted before the null check, so with no application presentationTagCount is
-                // zero and the first branch always returns.
+                // Counted before the null check; with no application only the quiz's own links
+                // are counted, and they decide.
                 this.CountTags ();
 
                 if (application == null)
                 {
-                    if (presentationTagCount == 0)
+                    if (wordvoteTagCount == 0)
                     {
                         return LaunchStatusEnum.NoAttachmentsAndNoPowerPoint;
                     }

@@ -7,19 +7,12 @@ namespace MILATOR.Wordvote.Application
 {
     public static class ServiceManager
     {
-        /// <summary>
-        /// Shared by all background sends. A second call before a thread reads this overwrites it,
-        /// so that thread sends the newer text.
-        /// </summary>
-        private static string errorReportExceptionText;
-
         public static void QueryErrorReport(string exceptionText)
         {
             var thread = new ThreadManager(ThreadEnum.Background, 0, 1);
-            errorReportExceptionText = exceptionText;
 
-            // Runs off the calling thread. Any failure is swallowed, so reporting can never raise
-            // a new error inside the app.
+            // Runs off the calling thread, with the text this call was given. Any failure is
+            // swallowed, so reporting can never raise a new error inside the app.
             thread.Execute = (sender, e) =>
             {
                 WordvoteServiceClient client = null;
@@ -28,7 +21,7 @@ namespace MILATOR.Wordvote.Application
                     client = new WordvoteServiceClient();
                     var enquiry = new ErrorReportEnquiry()
                     {
-                        Exception = errorReportExceptionText,
+                        Exception = exceptionText,
                         IsTerminating = false,
                         AppVersion = WordvoteApp.ApplicationVersion,
                         OSVersion = Environment.OSVersion.ToString(),

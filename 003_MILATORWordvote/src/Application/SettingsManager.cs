@@ -128,40 +128,25 @@ namespace MILATOR.Wordvote.Application
                                     registryXmlDictionary[attributeName] = reader.Value;
                                     AddToLog("read: " + attributeName + "=" + reader.Value);
                                 }
-
-                                string realName = name.ToLower();
-                                string valueText;
-                                // A match returns at once and closes the reader, so attributes
-                                // after it are never loaded and later lookups for them miss.
-                                if (registryXmlDictionary.TryGetValue(realName, out valueText))
-                                {
-                                    AddToLog("retreived: " + realName + "=" + valueText);
-                                    reader.Close();
-                                    return valueText;
-                                }
                                 break;
                         }
                     }
 
-                    AddToLog("could not retreive: " + name);
+                    // The whole file is loaded before the first lookup below.
                     reader.Close();
-                    return null;
-                    
+                }
+
+                string realName = name.ToLower();
+                string valueText;
+                if (registryXmlDictionary.TryGetValue(realName, out valueText))
+                {
+                    AddToLog("retreived: " + realName + "=" + valueText);
+                    return valueText;
                 }
                 else
                 {
-                    string realName = name.ToLower();
-                    string valueText;
-                    if (registryXmlDictionary.TryGetValue(realName, out valueText))
-                    {
-                        AddToLog("retreived: " + realName + "=" + valueText);
-                        return valueText;
-                    }
-                    else
-                    {
-                        AddToLog("could not retreive: " + realName);
-                        return null;
-                    }
+                    AddToLog("could not retreive: " + realName);
+                    return null;
                 }
             }
             catch (Exception e)

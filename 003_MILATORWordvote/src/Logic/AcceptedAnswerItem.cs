@@ -46,8 +46,8 @@ namespace MILATOR.Wordvote.Logic
 
         /// <summary>
         /// The order matters: punctuation is removed first, then endings, then common words, and
-        /// finally the case rule is applied. Only the submission has common words removed, so an
-        /// accepted answer that contains a common word cannot match while that option is on.
+        /// finally the case rule is applied. Each rule is applied to both the submission and the
+        /// accepted answer.
         /// </summary>
         private bool Compare(string textSubmission, ChoiceSubitem choice)
         {
@@ -64,36 +64,43 @@ namespace MILATOR.Wordvote.Logic
             }
             if (IgnoreStopWords)
             {
-                if (commonWords == null)
-                    commonWords = Resources.CommonWords.Split(',');
-                
-                // Splitting on single spaces and dropping blank words also folds runs of spaces,
-                // e.g. "the  red car" becomes "red car" if "the" is a common word.
-                string[] words = textSubmission.Split(' ');
-                textSubmission = string.Empty;
-                foreach (string word in words)
+                checkString = RemoveCommonWords(checkString);
+                textSubmission = RemoveCommonWords(textSubmission);
+            }
+            return IgnoreCase ? string.Compare(textSubmission, checkString, StringComparison.CurrentCultureIgnoreCase) == 0 : string.Compare(textSubmission, checkString, StringComparison.CurrentCulture) == 0;
+        }
+
+        private string RemoveCommonWords(string text)
+        {
+            if (commonWords == null)
+                commonWords = Resources.CommonWords.Split(',');
+            
+            // Splitting on single spaces and dropping blank words also folds runs of spaces,
+            // e.g. "the  red car" becomes "red car" if "the" is a common word.
+            string[] words = text.Split(' ');
+            string result = string.Empty;
+            foreach (string word in words)
+            {
+                if (!string.IsNullOrWhiteSpace(word))
                 {
-                    if (!string.IsNullOrWhiteSpace(word))
+                    bool sense = true;
+                    foreach (string commonWord in commonWords)
                     {
-                        bool sense = true;
-                        foreach (string commonWord in commonWords)
+                        if (IgnoreCase ? string.Compare(commonWord, word, StringComparison.CurrentCultureIgnoreCase) == 0 : string.Compare(commonWord, word, StringComparison.CurrentCulture) == 0)
                         {
-                            if (IgnoreCase ? string.Compare(commonWord, word, StringComparison.CurrentCultureIgnoreCase) == 0 : string.Compare(commonWord, word, StringComparison.CurrentCulture) == 0)
-                            {
-                                sense = false;
-                                break;
-                            }
+                            sense = false;
+                            break;
                         }
-                        if (sense)
-                        {
-                            if (textSubmission != string.Empty)
-                                textSubmission += " ";
-                            textSubmission += word;
-                        }
+                    }
+                    if (sense)
+                    {
+                        if (result != string.Empty)
+                            result += " ";
+                        result += word;
                     }
                 }
             }
-            return IgnoreCase ? string.Compare(textSubmission, checkString, StringComparison.CurrentCultureIgnoreCase) == 0 : string.Compare(textSubmission, checkString, StringComparison.CurrentCulture) == 0;
+            return result;
         }
 
         /// <summary>

@@ -122,20 +122,16 @@ namespace MILATOR.Wordvote.View
                 // At most eight rows. For example, 12 distinct stems give 8 rows and 3 give 3.
                 int size = Math.Min(8, pile.Count);
 
-                // When there are no matching responses, SummaryData and SummaryHeader keep
-                // whatever they held before. The summary is still marked up to date.
-                if (size != 0)
+                // With no matching responses the summary is empty.
+                SummaryData = new ObservableList<SummaryRow>();
+
+                SummaryHeader = new string[] {
+                    Properties.Resources.ResultsPhrase, Properties.Resources.ResultsCount};
+
+                for (int i = 0; i < size; i++)
                 {
-                    SummaryData = new ObservableList<SummaryRow>();
-
-                    SummaryHeader = new string[] {
-                        Properties.Resources.ResultsPhrase, Properties.Resources.ResultsCount};
-
-                    for (int i = 0; i < size; i++)
-                    {
-                        SummaryData.Add(new SummaryRow(pile[i].Clean, pile[i].Count));
-                    } // for
-                } // if
+                    SummaryData.Add(new SummaryRow(pile[i].Clean, pile[i].Count));
+                } // for
 
                 IsSummaryUpToDate = true;
             } // if

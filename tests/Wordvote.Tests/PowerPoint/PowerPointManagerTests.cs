@@ -94,7 +94,7 @@ namespace MILATOR.Tests.PowerPoint
             this.first.PowerPointAttachment = new PowerPointAttachment (Guid.NewGuid (), 1);
             var manager = new PowerPointManager ();
             Assert.Equal (AttachmentStatusEnum.NotLoaded, manager.AttachmentStatus);
-            Assert.Equal (LaunchStatusEnum.NoAttachmentsAndNoPowerPoint, manager.LaunchStatus);
+            Assert.Equal (LaunchStatusEnum.HasAttachmentsAndNoPowerPoint, manager.LaunchStatus);
             Assert.Null (manager.GetSlideAttachment (1));
             Assert.Equal (0, manager.SlideCount);
 

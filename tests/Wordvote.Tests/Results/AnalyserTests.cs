@@ -90,5 +90,24 @@ namespace MILATOR.Tests.Results
             Assert.Equal("Dark blue / Ann | dark  blue! / Ben | Red / Ben", Detail(analyser));
             Assert.True(analyser.IsSummaryAvailable && analyser.IsDetailedAvailable && analyser.IsUpToDate);
         }
+
+        /// <summary>
+        /// Job 7: once Clear or a new vote resets the records, the text-entry summary holds no
+        /// phrases from the last class.
+        /// </summary>
+        [Fact]
+        public void TextSummaryIsEmptyOnceTheAnswersAreReset()
+        {
+            WordvoteApp.TheFactory = new WordvoteFactory();
+            WordvoteApp.TheRegister = new Register();
+            var text = new OpenEndedItem();
+            WordvoteApp.TheFactory.TheGame.Records.Add(new OpenEndedRecord(WordvoteApp.TheRegister.CreatePlayer(new WordpadDeviceNode(3001, 0)), text, "Paris", 0));
+            var analyser = Build(text);
+
+            WordvoteApp.TheFactory.TheGame.Reset();
+            analyser.Build(AnalyserBuildEnum.All);
+
+            Assert.Empty(analyser.SummaryData);
+        }
     }
 }

@@ -26,6 +26,20 @@ namespace MILATOR.Tests.Results
             Assert.Equal(0, item.GetMarkIndex("The running dog!"));
         }
 
+        /// <summary>
+        /// Jobs 5, 7, 8: with common words ignored, an accepted answer that holds one gives its
+        /// marks with or without that word.
+        /// </summary>
+        [Fact]
+        public void CommonWordsAreIgnoredInTheAcceptedAnswerToo()
+        {
+            var item = new AcceptedAnswerItem { IgnoreCase = true, IgnoreStopWords = true };
+            item.Subitems.Add(new ChoiceSubitem("The Nile", 2));
+
+            Assert.Equal(2, item.Mark("The Nile"));
+            Assert.Equal(2, item.Mark("nile"));
+        }
+
         [Theory]
         [InlineData("ponies", "pony")]
         [InlineData("hoping", "hope")]

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using MILATOR.Stubs;
@@ -64,8 +65,11 @@ namespace MILATOR.Tests.Service
             }
         }
 
+        /// <summary>
+        /// Two reports sent back to back each arrive with their own text.
+        /// </summary>
         [Fact]
-        public void ErrorReportIsDeliveredWithoutBlockingTheCaller()
+        public void ErrorReportsAreDeliveredWithoutBlockingTheCaller()
         {
             var service = new ErrorReportService(Address);
             service.Start();
@@ -75,11 +79,15 @@ namespace MILATOR.Tests.Service
                 // off the calling thread lets QueryErrorReport return.
                 lock (service.Received)
                 {
-                    Assert.True(Task.Run(() => ServiceManager.QueryErrorReport("System.Exception: late")).Wait(5000));
+                    Assert.True(Task.Run(() =>
+                    {
+                        ServiceManager.QueryErrorReport("System.Exception: first");
+                        ServiceManager.QueryErrorReport("System.Exception: second");
+                    }).Wait(5000));
                 }
-                Assert.True(SpinWait.SpinUntil(() => { lock (service.Received) return service.Received.Count == 1; }, 10000));
+                Assert.True(SpinWait.SpinUntil(() => { lock (service.Received) return service.Received.Count == 2; }, 10000));
                 Assert.False(service.Received[0].IsTerminating);
-                Assert.Equal("System.Exception: late", service.Received[0].Exception);
+                Assert.Equal(new[] { "System.Exception: first", "System.Exception: second" }, service.Received.Select(r => r.Exception).OrderBy(t => t));
             }
             finally
             {
