@@ -51,8 +51,8 @@ namespace MILATOR.Wordvote.View
                 }
             };
 
-            // Every answer box, marks spinner and check box sets the dirty flag; a new row added to the
-            // layout needs its own handler here or its edits won't be saved on focus loss.
+            // Every answer box, marks spinner and check box sets the dirty flag; a new row added to
+            // the layout needs its own handler here or its edits won't be saved on focus loss.
             QuestionTextBox.TextChanged += (sender, e) => IsChanged = true;
             AnswerA.TextChanged += (sender, e) => IsChanged = true;
             AnswerB.TextChanged += (sender, e) => IsChanged = true;
