@@ -212,7 +212,7 @@ namespace MILATOR.Response.Wordpad.Device
             }
             else
             {
-                Queue<DataPacket> matching = new Queue<DataPacket>();
+                Queue<DataPacket> kept = new Queue<DataPacket>();
                 foreach (DataPacket packet in queue)
                 {
                     bool match = true;
@@ -229,17 +229,17 @@ namespace MILATOR.Response.Wordpad.Device
                         }
                     }
 
-                    // Packets that match the mask are the ones kept; the others are dropped.
-                    if (match)
+                    // Packets that match the mask are removed; the others are kept.
+                    if (!match)
                     {
-                        matching.Enqueue(packet);
+                        kept.Enqueue(packet);
                     }
                 }
-                if (matching.Count != queue.Count)
+                if (kept.Count != queue.Count)
                 {
                     // Replaces the queue object, which is why it is passed by ref; callers hold
                     // the lock on a separate object, not the queue.
-                    queue = matching;
+                    queue = kept;
                 }
             }
         }
@@ -321,8 +321,9 @@ namespace MILATOR.Response.Wordpad.Device
             }
 
             // Returns null if no reply whose byte at position equals code arrives within timeout
-            // milliseconds.
+            // milliseconds. Either way the hook ends, so later packets are dispatched again.
             this.hookWaitHandle.WaitOne(timeout);
+            this.hookCode = null;
             return this.hookPacket;
         }
 
@@ -571,6 +572,11 @@ namespace MILATOR.Response.Wordpad.Device
                     HidDeviceHelper.HidD_FreePreparsedData(ref PreparsedData);
                     Close();
                 }
+            }
+            else if (handle != INVALID_HANDLE_VALUE)
+            {
+                // Not a readable HID device: the raw handle is closed so the device is not left locked.
+                new SafeFileHandle(handle, true).Dispose();
             }
             return false;
         }

@@ -34,7 +34,7 @@ namespace MILATOR.Tests.Wordpad
         }
 
         [Fact]
-        public void PurgeKeepsOnlyPacketsMatchingTheMaskInBothQueues()
+        public void PurgeRemovesThePacketsMatchingTheMaskFromBothQueues()
         {
             WordpadDeviceManager manager;
             BaseStationStandIn station = NewStation(out manager);
@@ -46,7 +46,7 @@ namespace MILATOR.Tests.Wordpad
             // Null entries match anything.
             station.OnOutPurge(new byte?[] { null, Wp2Protocol.Stream, 1 });
             Assert.Equal(2, station.Pump());
-            Assert.All(station.Sent, p => Assert.Equal(new byte[] { Wp2Protocol.Stream, 1 }, p.Skip(1).Take(2)));
+            Assert.Equal(new[] { "Upload 1", "Stream 2" }, station.Sent.Select(p => (p[1] == Wp2Protocol.Stream ? "Stream " : "Upload ") + p[2]));
 
             // A null mask empties everything and ends an overrun.
             station.OnOutBufferOverrun(true);
@@ -91,6 +91,12 @@ namespace MILATOR.Tests.Wordpad
             Assert.Equal(Wp2Protocol.RequiredFirmware, Wp2Protocol.GetUInt16(reply.Data, 2));
             Assert.Null(none);
             Assert.Equal(0, station.Deliver());
+
+            // A reply that comes after its handshake has timed out is dispatched like any packet.
+            station.IsSilent = false;
+            station.OnOutDataPacket(Packet(Wp2Protocol.Mode, 0), true, false);
+            station.Pump();
+            Assert.Equal(1, station.Deliver());
         }
 
         [Fact]
