@@ -78,6 +78,9 @@ namespace MILATOR.Wordvote.Application
         }
 
         private System.Threading.Timer timer;
+        // Taken by the timer's tick and by Dispose, so the pool thread never reconnects or
+        // disconnects while the UI thread disposes.
+        private readonly object connectionLock = new object ();
         bool showDebug = true;
         public PowerPointManager ()
         {
@@ -90,18 +93,21 @@ namespace MILATOR.Wordvote.Application
 
         public void Dispose ()
         {
-            if (this.application != null)
+            lock (this.connectionLock)
             {
-                this.Disconnect ();
-            }
+                if (this.application != null)
+                {
+                    this.Disconnect ();
+                }
 
-            if (this.timer != null)
-            {
-                this.timer.Dispose ();
-                this.timer = null;
-            }
+                if (this.timer != null)
+                {
+                    this.timer.Dispose ();
+                    this.timer = null;
+                }
 
-            this.disposed = true;
+                this.disposed = true;
+            }
         }
 
         public void RunSlideShow ()
@@ -115,6 +121,25 @@ namespace MILATOR.Wordvote.Application
             }
             catch
             {
+            }
+        }
+
+        /// <summary>
+        /// PowerPoint is attached and has a presentation open. Without one ActivePresentation throws,
+        /// so the statuses count a PowerPoint with no presentation as no PowerPoint.
+        /// </summary>
+        private bool IsPresentationOpen
+        {
+            get
+            {
+                try
+                {
+                    return this.application != null && this.application.ActivePresentation != null;
+                }
+                catch
+                {
+                    return false;
+                }
             }
         }
 
@@ -137,7 +162,7 @@ namespace MILATOR.Wordvote.Application
         {
             this.presentationTagCount = 0;
             this.attachmentTags = new List<string> ();
-            if (application != null)
+            if (this.IsPresentationOpen)
             {
                 foreach (Microsoft.Office.Interop.PowerPoint.Slide slide in this.application.ActivePresentation.Slides)
                 {
@@ -216,11 +241,11 @@ namespace MILATOR.Wordvote.Application
         {
             get
             {
-                // Counted before the null check; with no application only the quiz's own links
-                // are counted, and they decide.
+                // Counted before the check; with no application or no presentation only the
+                // quiz's own links are counted, and they decide.
                 this.CountTags ();
 
-                if (application == null)
+                if (!this.IsPresentationOpen)
                 {
                     if (wordvoteTagCount == 0)
                     {
@@ -277,7 +302,7 @@ namespace MILATOR.Wordvote.Application
         {
             get
             {
-                if (application == null)
+                if (!this.IsPresentationOpen)
                 {
                     return AttachmentStatusEnum.NotLoaded;
                 }
@@ -672,21 +697,24 @@ namespace MILATOR.Wordvote.Application
 
         private void OnTimer (object state)
         {
-            if (this.disposed)
+            lock (this.connectionLock)
             {
-                return;
+                if (this.disposed)
+                {
+                    return;
+                }
+
+                // While connected, each tick only checks the connection; a new connection is tried
+                // only after a disconnect.
+                if (this.application != null)
+                {
+                    this.TestConnection ();
+                    return;
+                }
+
+
+                this.InitConnection ();
             }
-
-            // While connected, each tick only checks the connection; a new connection is tried
-            // only after a disconnect.
-            if (this.application != null)
-            {
-                this.TestConnection ();
-                return;
-            }
-
-
-            this.InitConnection ();
         }
     }
 }

@@ -37,9 +37,7 @@ namespace MILATOR.Wordvote.Interface
             Broadcasts[1].AddAppReport(0);
 
             Broadcasts[0].DebugName = "progressBar";
-            // This overwrites the name set just above, so broadcast 0 ends up as "progressSubmit"
-            // and broadcast 1 has none.
-            Broadcasts[0].DebugName = "progressSubmit";
+            Broadcasts[1].DebugName = "progressSubmit";
 
             AddMainEntryCall(Broadcast);
         }

@@ -124,11 +124,11 @@ namespace MILATOR.Wordvote.Interface
 
         /// <summary>
         /// selectedIndex arrives as a displayed position. It is turned back into the original
-        /// answer index before the game sees it.
+        /// answer index before the game sees it; -1, no selection, is passed on as it is.
         /// </summary>
         public override void ProcessListChecks(IWordpadGame game, WordpadDeviceNode node, bool[] isChecked, int selectedIndex)
         {
-            if (this.correctRankOrder != null)
+            if (this.correctRankOrder != null && selectedIndex >= 0)
             {
                 //if random, reorder the selected index
                 selectedIndex = this.correctRankOrder[selectedIndex];

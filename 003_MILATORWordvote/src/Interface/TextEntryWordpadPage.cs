@@ -103,7 +103,7 @@ namespace MILATOR.Wordvote.Interface
             // both the counter text and the button state.
             var countRecords = WordvoteApp.TheFactory.TheGame.CountRecords(player as WordVotePlayer, player.CurrentZone.Data as Item);
 
-            paintStream.AddChangeText(textEntryUnit.TextSubmit, new WordpadString(countRecords.ToString(), ColourEnum.Palette2, FontSizeEnum.Wordwall64, 160, 1, false));
+            paintStream.AddChangeText(textEntryUnit.TextSubmit, new WordpadString(countRecords.ToString(), ColourEnum.Palette2, FontSizeEnum.Medium, 160, 1, false));
             if (countRecords > 0)
             {
                 // The counter blinks only when the count exactly equals the limit, so a count

@@ -20,10 +20,10 @@ namespace MILATOR.Wordvote.Logic
             set
             {
                 // Null becomes "" for String and Guid.Empty for Guid; other reference types keep
-                // null, while value types reject null outright.
+                // null, while other value types reject null outright.
                 if (value == null)
                 {
-                    if (ValueType.IsClass)
+                    if (ValueType.IsClass || ValueType == typeof(System.Guid))
                     {
                         if (ValueType == typeof(String))
                             this.value = "";

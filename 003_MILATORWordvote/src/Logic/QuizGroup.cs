@@ -107,8 +107,8 @@ namespace MILATOR.Wordvote.Logic
         templates[count++] = (Item)Activator.CreateInstance(type);
       }
 
-      // Only interested in element content
-      for (int i = 0; i < 100; i++)
+      // Only interested in element content, however many items the quiz holds
+      while (true)
       {
         // Read up to start of next element
         // Returns null when the closing parent tag is reached

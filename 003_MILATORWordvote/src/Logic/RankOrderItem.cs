@@ -124,7 +124,7 @@ namespace MILATOR.Wordvote.Logic
                 throw new InvalidOperationException("invalid record length");
             }
 
-            if (answerIndex > N)
+            if (answerIndex >= N)
             {
                 return null;
             }

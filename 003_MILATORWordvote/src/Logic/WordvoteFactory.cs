@@ -85,14 +85,14 @@ namespace MILATOR.Wordvote.Logic
 			}
 
 			WordvoteWordpadInterface ui = game.CreateWordpadInterface();
-			ui.InitialiseFonts(SettingsManager.Wordpad2Keyboard);
-			ui.IsInterferenceJump = SettingsManager.InterferenceJump;
-			ui.RadioChannel = SettingsManager.RadioChannel;
-
 			if (ui == null)
 			{
 				return;
 			}
+
+			ui.InitialiseFonts(SettingsManager.Wordpad2Keyboard);
+			ui.IsInterferenceJump = SettingsManager.InterferenceJump;
+			ui.RadioChannel = SettingsManager.RadioChannel;
 
 			ui.WordvoteGame = game;
 			game.Interface = ui;

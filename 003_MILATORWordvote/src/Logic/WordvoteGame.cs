@@ -909,9 +909,11 @@ namespace MILATOR.Wordvote.Logic
                 if (game.RankedSubitems == null || (game.RankedSubitems.Count == rankOrder.Subitems.Count)) // (Re)set ?
                     game.RankedSubitems = new List<int>();
 
-                if (game.RankedSubitems.Contains(selected)) // Should only occur if bad data is passed from wordpad menu listing
+                // No selection (-1) only draws the list again as it stands, the whole page while
+                // nothing is ranked yet.
+                if (selected < 0 || game.RankedSubitems.Contains(selected)) // Should only occur if bad data is passed from wordpad menu listing
                 {
-                    InvokePlayerEventUpdate(player, game.RankedSubitems);
+                    InvokePlayerEventUpdate(player, game.RankedSubitems.Count > 0 ? game.RankedSubitems : null);
                 }
                 else
                 {

@@ -104,13 +104,13 @@ namespace MILATOR.Wordvote.Toolbox
 
         /// <summary>
         /// Handlers always run on the main thread, dispatched after the change, so the list may
-        /// have changed again by the time they run.
+        /// have changed again by the time they run, and the handlers are those attached by then.
         /// </summary>
         public void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
         {
             if (CollectionChanged != null)
             {
-                ThreadManager.DispatchToMain(delegate { this.CollectionChanged(this, e); });
+                ThreadManager.DispatchToMain(delegate { this.CollectionChanged?.Invoke(this, e); });
             }
         }
 
@@ -118,7 +118,7 @@ namespace MILATOR.Wordvote.Toolbox
         {
             if (PropertyChanged != null)
             {
-                ThreadManager.DispatchToMain(delegate { this.PropertyChanged(this, e); });
+                ThreadManager.DispatchToMain(delegate { this.PropertyChanged?.Invoke(this, e); });
             }
         }
         #endregion

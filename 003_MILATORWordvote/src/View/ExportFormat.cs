@@ -193,15 +193,15 @@ namespace MILATOR.Wordvote.View
             SaveFileDialog d = null;
             try
             {
-                // A cancelled dialog writes nothing, and any exception from the dialog or from
-                // saving is swallowed here.
+                // A cancelled dialog writes nothing; a file that cannot be written shows the error
+                // prompt, and any exception from the dialog is swallowed here.
                 d = new SaveFileDialog();
                 d.Filter = Properties.Resources.FilterCsvFiles + " (*.csv)|*.csv|" +
                     Properties.Resources.FilterAllFiles + " (*.*)|*.*";
                 // FilterIndex is 1-based, so this preselects the CSV filter.
                 d.FilterIndex = 1;
-                if (d.ShowDialog() == DialogResult.OK)
-                    Save(d.FileName, contents);
+                if (d.ShowDialog() == DialogResult.OK && !Save(d.FileName, contents))
+                    ErrorPrompt();
             }
             catch (Exception)
             {

@@ -41,6 +41,8 @@ namespace MILATOR.Wordvote.View
         /// </summary>
         public NumberScaleQuestionControl(NumberScaleItem item) : this()
         {
+            // Edits go to the item given, not to the blank one the constructor above made.
+            LinkedItem = item;
             ScaleFrom.Value = item.ScaleMinimum;
             ScaleTo.Value = item.ScaleMaximum;
             QuestionTextBox.Text = item.Question;

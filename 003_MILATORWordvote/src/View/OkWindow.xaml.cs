@@ -72,8 +72,9 @@ namespace MILATOR.Wordvote.View
               break;
             case Key.Escape:
             case Key.C:
-              // Escape and C set Cancel but do not close the dialog.
+              // Escape and C cancel, as the Cancel button does.
               this.PromptReturn = PromptReturnEnum.Cancel;
+              this.Close();
               break;
           }
         };

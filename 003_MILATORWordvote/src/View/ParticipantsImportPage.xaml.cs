@@ -252,7 +252,13 @@ namespace MILATOR.Wordvote.View
         private void OnHeaderChanged(int columnIndex, NameImportMode selectedMode)
         {
             // Keeps each role on at most one column: choosing a role resets the column that had it
-            // to Ignore, which calls this method again for that column.
+            // to Ignore, which calls this method again for that column. A column holds one role,
+            // so the role it had before is dropped first.
+            if (selectedMode != NameImportMode.Ignore)
+            {
+                this.OnHeaderChanged(columnIndex, NameImportMode.Ignore);
+            }
+
             switch (selectedMode)
             {
                 case NameImportMode.Ignore:

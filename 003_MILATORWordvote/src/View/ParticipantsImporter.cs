@@ -354,6 +354,10 @@ namespace MILATOR.Wordvote.View
             }
 
             var sheets = this.OpenWorkbook(fileName);
+            if (sheets == null)
+            {
+                return;
+            }
 
             var worksheetPage = new ComboBoxPage(Resources.ImportExcelWorksheet + ":", sheets.ToArray(), 0);
             this.Frame.Navigate(worksheetPage);
@@ -366,7 +370,8 @@ namespace MILATOR.Wordvote.View
         }
 
         /// <summary>
-        /// Open the workbook in a hidden Excel and list its worksheets
+        /// Open the workbook in a hidden Excel and list its worksheets; null when it cannot be
+        /// opened, once Excel is shut down and the failure shown
         /// </summary>
         /// <param name="fileName">
         /// The filename
@@ -382,7 +387,17 @@ namespace MILATOR.Wordvote.View
 
             // open the workbook
             this.workbooks = this.application.Workbooks;
-            this.workbook = this.workbooks.Open(fileName, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
+            try
+            {
+                this.workbook = this.workbooks.Open(fileName, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
+            }
+            catch
+            {
+                // A corrupt or locked file, as in OpenText.
+                this.DestroyExcelObjects();
+                this.ImportFailed();
+                return null;
+            }
 
             // select worksheet
             var sheets = new List<string>();

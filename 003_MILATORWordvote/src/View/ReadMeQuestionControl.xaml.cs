@@ -44,6 +44,8 @@ namespace MILATOR.Wordvote.View
 		/// </summary>
 		public ReadMeQuestionControl(ReadMeItem item) : this()
 		{
+			// Edits go to the item given, not to the blank one the constructor above made.
+			LinkedItem = item;
 			QuestionTextBox.Text = item.Question;
 			// notice: assignment rather than Method call (will be updated within UpdateLinkedItem)
 			this.powerPointAttachment = item.PowerPointAttachment;

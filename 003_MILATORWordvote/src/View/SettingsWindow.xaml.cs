@@ -24,6 +24,9 @@ namespace MILATOR.Wordvote.View
 			{
 				InterferenceJump.IsChecked = SettingsManager.InterferenceJump;
 				RadioChannel.Value = SettingsManager.RadioChannel;
+				EnglishLanguage.IsChecked = SettingsManager.LocaleId == 2057 || SettingsManager.LocaleId == 0;
+				RussianLanguage.IsChecked = SettingsManager.LocaleId == 1049;
+				LatvianLanguage.IsChecked = SettingsManager.LocaleId == 1062;
 				// The window is hidden rather than closed, so this instance and its handlers stay
 				// alive for reuse.
 				Hide();
@@ -35,7 +38,8 @@ namespace MILATOR.Wordvote.View
 				SettingsManager.RadioChannel = RadioChannel.Value;
 				// The prompt is shown only when the locale actually changed; picking the current
 				// language again gives no prompt.
-				int oldLocale = SettingsManager.LocaleId;
+				// A LocaleId of 0 is shown as English, so ticking English again changes nothing.
+				int oldLocale = SettingsManager.LocaleId == 0 ? 2057 : SettingsManager.LocaleId;
 				if (EnglishLanguage.IsChecked == true) { SettingsManager.LocaleId = 2057; }
 				if (RussianLanguage.IsChecked == true) { SettingsManager.LocaleId = 1049; }
 				if (LatvianLanguage.IsChecked == true) { SettingsManager.LocaleId = 1062; }

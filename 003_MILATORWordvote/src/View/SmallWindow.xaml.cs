@@ -76,15 +76,15 @@ namespace MILATOR.Wordvote.View
         const int dockMargin = 32;
         private void Dock()
         {
-            // Within 32 px of the left or right edge the window turns vertical and sits 1 px
-            // inside the screen; otherwise it stays horizontal and snaps to the top or bottom edge
-            // by the same rule.
+            // With its left or right side within 32 px of that edge the window turns vertical and
+            // sits 1 px inside the screen; otherwise it stays horizontal and snaps to the top or
+            // bottom edge by the same rule.
             if (this.Left < dockMargin)
             {
                 IsHorizontal = false;
                 this.Left = 1;
             }
-            else if (this.Left > WordvoteApp.TheWindowManager.ScreenWidth - dockMargin)
+            else if (this.Left + this.Width > WordvoteApp.TheWindowManager.ScreenWidth - dockMargin)
             {
                 IsHorizontal = false;
                 // For example, a 1920 wide screen and 40 wide window gives Left = 1879.
@@ -97,7 +97,7 @@ namespace MILATOR.Wordvote.View
                 {
                     this.Top = 1;
                 }
-                else if (this.Top > WordvoteApp.TheWindowManager.ScreenHeight - dockMargin)
+                else if (this.Top + this.Height > WordvoteApp.TheWindowManager.ScreenHeight - dockMargin)
                 {
                     this.Top = WordvoteApp.TheWindowManager.ScreenHeight - 1 - this.Height;
                 }

@@ -122,6 +122,31 @@ namespace MILATOR.Tests.App
         }
 
         /// <summary>
+        /// Job 3: a quiz of more than a hundred questions opens whole.
+        /// </summary>
+        [Fact]
+        public void QuizOfMoreThanAHundredQuestionsOpensWhole()
+        {
+            NewSingletons();
+            WordvoteApp.TheApplication = new WordvoteApplication();
+            for (int i = 0; i < 101; i++)
+                WordvoteApp.TheFactory.TheQuiz.Items.Add(CapitalQuestion("Question " + i));
+            string file = Path.GetTempFileName();
+            try
+            {
+                WordvoteApp.TheApplication.Save(file);
+                NewSingletons();
+                WordvoteApp.TheApplication.Open(file);
+
+                Assert.Equal(101, WordvoteApp.TheFactory.TheQuiz.Items.Count);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        /// <summary>
         /// Job 3: a file saved after a vote under English (United States) opens under Russian with
         /// the same date and time.
         /// </summary>

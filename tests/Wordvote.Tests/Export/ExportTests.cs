@@ -115,6 +115,8 @@ namespace MILATOR.Tests.Export
                 Assert.Equal("Ann|Lee|101|3|0|0|A|B|C|1", Row(book.Worksheet("Q2"), 13, 10));
                 Assert.Equal("Ben|Okafor|102|0||1|||", Row(book.Worksheet("Q3"), 14, 9));
             }
+            // Past the last rank there is no detail.
+            Assert.Null(rank.GetResponseDetail(WordvoteApp.TheFactory.TheGame.Records.Where(r => r.SourceItem == rank).Take(1).ToArray(), 3));
         }
 
         /// <summary>

@@ -140,6 +140,26 @@ namespace MILATOR.Tests.Participants
             }
         }
 
+        /// <summary>
+        /// A file that Excel cannot open fails the import and shuts the hidden Excel down.
+        /// </summary>
+        [Fact]
+        public void WorkbookThatCannotBeOpenedShutsExcelDown()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xlsx");
+            try
+            {
+                File.WriteAllText(path, ClassList);
+                var importer = new ParticipantsImporter();
+                RunsUpToWpf(() => Call(importer, "OpenWorkbook", path));
+                Assert.Null(typeof(ParticipantsImporter).GetField("application", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(importer));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
         [Fact]
         public void TabCommaAndSemicolonAllSeparateAndShortRowsArePadded()
         {

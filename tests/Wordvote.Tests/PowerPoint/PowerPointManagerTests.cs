@@ -110,6 +110,16 @@ namespace MILATOR.Tests.PowerPoint
         }
 
         [Fact]
+        public void PowerPointWithNoPresentationOpenCountsAsNoPowerPoint ()
+        {
+            new Application ();
+            this.first.PowerPointAttachment = new PowerPointAttachment (Guid.NewGuid (), 1);
+            var manager = new PowerPointManager ();
+            Assert.Equal (AttachmentStatusEnum.NotLoaded, manager.AttachmentStatus);
+            Assert.Equal (LaunchStatusEnum.HasAttachmentsAndNoPowerPoint, manager.LaunchStatus);
+        }
+
+        [Fact]
         public void GetSlideAttachmentTagsTheSlideOnceAndNeedsASlide ()
         {
             var manager = new PowerPointManager ();

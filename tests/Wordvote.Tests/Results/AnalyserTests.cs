@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Specialized;
 using System.Linq;
+using System.Windows.Threading;
 using MILATOR.Response.Wordpad.Device;
 using MILATOR.Wordvote.Application;
 using MILATOR.Wordvote.Logic;
 using MILATOR.Wordvote.Logic.Registers;
+using MILATOR.Wordvote.Toolbox;
 using MILATOR.Wordvote.View;
 using Xunit;
 
@@ -89,6 +92,32 @@ namespace MILATOR.Tests.Results
             Assert.Equal("dark blue=2 red=1", Summary(analyser));
             Assert.Equal("Dark blue / Ann | dark  blue! / Ben | Red / Ben", Detail(analyser));
             Assert.True(analyser.IsSummaryAvailable && analyser.IsDetailedAvailable && analyser.IsUpToDate);
+        }
+
+        /// <summary>
+        /// Job 7: list changes reach their handlers later, on the main thread; a handler detached
+        /// meanwhile, as a closing window's is, is not called and nothing fails.
+        /// </summary>
+        [Fact]
+        public void AChangeDispatchedAfterItsLastHandlerLeftFailsNothing()
+        {
+            var main = ThreadManager.MainDispatcher;
+            ThreadManager.MainDispatcher = Dispatcher.CurrentDispatcher;
+            try
+            {
+                var list = new ObservableList<int>();
+                NotifyCollectionChangedEventHandler handler = (sender, e) => { };
+                list.CollectionChanged += handler;
+                list.Add(1);
+                list.CollectionChanged -= handler;
+                var frame = new DispatcherFrame();
+                Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => frame.Continue = false));
+                Dispatcher.PushFrame(frame);
+            }
+            finally
+            {
+                ThreadManager.MainDispatcher = main;
+            }
         }
 
         /// <summary>

@@ -130,9 +130,12 @@ namespace MILATOR.Tests.Vote
 
         public byte[] Screen(uint mac) { return Screens(mac).Last(); }
 
-        public static bool Shows(byte[] stream, string text)
+        public static bool Shows(byte[] stream, string text) { return Shows(stream, new byte[0], text); }
+
+        /// <summary>Whether the stream holds the text right after the given bytes.</summary>
+        public static bool Shows(byte[] stream, byte[] before, string text)
         {
-            byte[] codes = Wp2Protocol.EncodeText(text);
+            byte[] codes = before.Concat(Wp2Protocol.EncodeText(text)).ToArray();
             return Enumerable.Range(0, System.Math.Max(0, stream.Length - codes.Length + 1)).Any(i => stream.Skip(i).Take(codes.Length).SequenceEqual(codes));
         }
 

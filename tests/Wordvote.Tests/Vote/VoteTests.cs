@@ -135,12 +135,16 @@ namespace MILATOR.Tests.Vote
             Assert.Same(h.Zone(4), player.CurrentZone);
             Assert.Equal(screens + 1, h.Screens(2).Count);
             Assert.Equal((byte)Wp2Command.Clear, h.Screen(2)[0]);
+            // The answer counter is drawn again in the handset font it was made with.
+            Assert.True(Handsets.Shows(h.Screen(2), new[] { (byte)ColourEnum.Palette2, (byte)FontSizeEnum.Medium, (byte)TextAlignEnum.Left, (byte)1 }, "1"));
             h.Text(2, box, "Red");
             h.Text(2, h.Textbox(22, 79), "42");
             Assert.Equal(new[] { "Blue", "Red", "42" }, records().OfType<OpenEndedRecord>().Select(r => r.TextSubmission));
 
             // Rank order: shown shuffled, as it carries marks; the last answer ranks itself.
             var shown = new[] { "Alpha", "Bravo", "Charlie" }.OrderBy(h.Broadcast).ToList();
+            // With no row selected nothing is ranked.
+            h.Rows(2, -1, false, false, false);
             h.Rows(2, shown.IndexOf("Alpha"), false, false, false);
             Assert.Equal((byte)Wp2Command.KeyUnlock, h.Screen(2)[0]);
             h.Rows(2, shown.IndexOf("Bravo"), false, false, false);
