@@ -344,14 +344,13 @@ namespace MILATOR.Response.Wordpad.Device
                 throw new ArgumentNullException();
             }
 
-            int? p = this.hookCode;
-            if (p != null)
+            if (this.hookCode != null)
             {
                 // Hook position must lie inside the input report length, or the indexer throws on
                 // the read thread.
-                Nullable<byte> d = packet.Data[hookPosition];
-                Nullable<byte> c = this.hookCode;
-                if (d == c && c != null)
+                Nullable<byte> received = packet.Data[hookPosition];
+                Nullable<byte> code = this.hookCode;
+                if (received == code && code != null)
                 {
                     // A matched reply goes to the waiting handshake only and is never dispatched
                     // to Interface.
@@ -389,10 +388,10 @@ namespace MILATOR.Response.Wordpad.Device
                     // Reset before looking at the queue, so a packet queued after the look sets
                     // the handle again and the wait below returns at once.
                     this.packetProcessSleepHandle.Reset();
-                    var bufferedPacket = DequeueIncomingPacket();
-                    if (bufferedPacket != null)
+                    var incomingPacket = DequeueIncomingPacket();
+                    if (incomingPacket != null)
                     {
-                        InvokeInDataPacket(bufferedPacket);
+                        InvokeInDataPacket(incomingPacket);
                     }
                     else
                     {
@@ -544,11 +543,11 @@ namespace MILATOR.Response.Wordpad.Device
                     this.outputLength = capabilities.OutputReportByteLength;
 
                     // The SafeFileHandle owns the raw handle, so closing the FileStream closes it.
-                    SafeFileHandle sfh = new SafeFileHandle(handle, true);
+                    SafeFileHandle safeHandle = new SafeFileHandle(handle, true);
 
                     // Buffer size is the input report length, because HID reads must request whole
                     // reports.
-                    this.file = new FileStream(sfh, FileAccess.ReadWrite, inputLength, true);
+                    this.file = new FileStream(safeHandle, FileAccess.ReadWrite, inputLength, true);
 
 
                     this.writeThread = new Thread(new ThreadStart(AsyncWrite));
