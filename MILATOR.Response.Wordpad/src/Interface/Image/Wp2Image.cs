@@ -40,8 +40,7 @@ namespace MILATOR.Response.Wordpad.Interface.Image
 
             // Checked before the Wp2Palette is built, so a palette longer than 2^(bpp+1) bytes is
             // rejected even if its length is even; for example bpp 2 allows 8 bytes.
-            bool lengthValid = Wp2Palette.IsPaletteLengthValid(paletteData, bpp);
-            if (!lengthValid)
+            if (!Wp2Palette.IsPaletteLengthValid(paletteData, bpp))
             {
                 throw new ArgumentException("palette data too long");
             }

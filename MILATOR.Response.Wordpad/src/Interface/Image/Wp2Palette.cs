@@ -64,8 +64,7 @@ namespace MILATOR.Response.Wordpad.Interface.Image
         {
             // Limit in bytes is two bytes for each of the 2^bpp entries, for example bpp 4 allows
             // 2^5 = 32 bytes. Shorter palettes are accepted.
-            var len = Wp2Palette.Power(2, bitsPerPixel + 1);
-            return (paletteData.Length <= len);
+            return (paletteData.Length <= Wp2Palette.Power(2, bitsPerPixel + 1));
         }
 
         /// <summary>
