@@ -66,9 +66,9 @@ namespace MILATOR.Response.Wordpad.Interface
         /// <summary>
         /// Initializes a new instance of the <see cref="WordpadBadFirmwareException"/> class.
         /// </summary>
-        /// <param name="v1">Version on board.</param>
-        /// <param name="v2">Version needed.</param>
-        public WordpadBadFirmwareException(int v1, int v2) : base(string.Format(Resources.MessageFirmwareUpgrade, ProgramHelper.ConvertVersionToText(v1), ProgramHelper.ConvertVersionToText(v2)))
+        /// <param name="onBoardVersion">Version on board.</param>
+        /// <param name="neededVersion">Version needed.</param>
+        public WordpadBadFirmwareException(int onBoardVersion, int neededVersion) : base(string.Format(Resources.MessageFirmwareUpgrade, ProgramHelper.ConvertVersionToText(onBoardVersion), ProgramHelper.ConvertVersionToText(neededVersion)))
         {
         }
     }
