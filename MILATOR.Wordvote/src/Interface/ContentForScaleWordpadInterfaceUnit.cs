@@ -21,7 +21,7 @@ namespace MILATOR.Wordvote.Interface
         public ContentForScaleWordpadInterfaceUnit(ScaleWordpadInterfaceUnit scaleUnit, int scaleMinimum, 
             int scaleMaximum)
         {
-            int scaleZeroDivisions, posX, tabSpace, X;
+            int tickSpacing, posX, tabsPerGap, endX;
             int divisions = Math.Abs(scaleMaximum - scaleMinimum);
             int numberCount = divisions + 1;
             int scaleDirection = scaleMaximum > scaleMinimum ? 1 : -1;
@@ -33,54 +33,54 @@ namespace MILATOR.Wordvote.Interface
             switch (divisions)
             {
                 case 1:
-                    scaleZeroDivisions = 32;
+                    tickSpacing = 32;
                     posX = 64;
-                    tabSpace = 1;
+                    tabsPerGap = 1;
                     break;
                 case 2:
-                    scaleZeroDivisions = 32;
+                    tickSpacing = 32;
                     posX = 48;
-                    tabSpace = 1;
+                    tabsPerGap = 1;
                     break;
                 case 3:
-                    scaleZeroDivisions = 32;
+                    tickSpacing = 32;
                     posX = 32;
-                    tabSpace = 2;
+                    tabsPerGap = 2;
                     break;
                 case 4:
-                    scaleZeroDivisions = 20;
+                    tickSpacing = 20;
                     posX = 40;
-                    tabSpace = 1;
+                    tabsPerGap = 1;
                     break;
                 case 5:
-                    scaleZeroDivisions = 20;
+                    tickSpacing = 20;
                     posX = 30;
-                    tabSpace = 2;
+                    tabsPerGap = 2;
                     break;
                 case 6:
-                    scaleZeroDivisions = 20;
+                    tickSpacing = 20;
                     posX = 20;
-                    tabSpace = 2;
+                    tabsPerGap = 2;
                     break;
                 case 7:
-                    scaleZeroDivisions = 16;
+                    tickSpacing = 16;
                     posX = 24;
-                    tabSpace = 2;
+                    tabsPerGap = 2;
                     break;
                 case 8:
-                    scaleZeroDivisions = 16;
+                    tickSpacing = 16;
                     posX = 16;
-                    tabSpace = 2;
+                    tabsPerGap = 2;
                     break;
                 case 9:
-                    scaleZeroDivisions = 10;
+                    tickSpacing = 10;
                     posX = 35;
-                    tabSpace = 1;
+                    tabsPerGap = 1;
                     break;
                 case 10:
-                    scaleZeroDivisions = 10;
+                    tickSpacing = 10;
                     posX = 30;
-                    tabSpace = 1;
+                    tabsPerGap = 1;
                     break;
                 default:
                     throw new ArgumentException();
@@ -89,38 +89,38 @@ namespace MILATOR.Wordvote.Interface
             // The left edge is shifted two pixels left before anything is placed. Example: 4
             // divisions give posX 38 and the right end X = 38 + 20 * 4 = 118.
             posX -= 2;
-            X = posX + scaleZeroDivisions * divisions;
+            endX = posX + tickSpacing * divisions;
 
             // A tab stop is the tick spacing divided by tabs per gap, so the printed numbers line
             // up over the ticks.
-            Broadcast.AddTabSpace(scaleZeroDivisions / tabSpace);
+            Broadcast.AddTabSpace(tickSpacing / tabsPerGap);
             Broadcast.AddChangePosition(scaleUnit.leftCursor, posX - WordpadInterface.LeftCursor.Width - 3, 82, false);
-            Broadcast.AddChangePosition(scaleUnit.rightCursor, X + 3, 82, false);
+            Broadcast.AddChangePosition(scaleUnit.rightCursor, endX + 3, 82, false);
             Broadcast.AddChangePosition(scaleUnit.upArrow, 76, 97, false);
             Broadcast.BeginPolyLine(Scale = Sprite(), ColourEnum.Black);
             Broadcast.AddPolyLinePoint(posX, 85);
-            Broadcast.AddPolyLineTerminus(X, 85);
+            Broadcast.AddPolyLineTerminus(endX, 85);
             WordpadString scaleTab = new WordpadString(string.Empty, ColourEnum.Red, FontSizeEnum.Small, 
                 160, 1, false);
             // Labels start at the minimum and step by scaleDirection, so a reversed scale prints
             // in descending order.
-            int num = scaleMinimum;
+            int labelValue = scaleMinimum;
 
             for (int i = 0; i < numberCount; i++)
             {
-                var tabPos = posX + i * scaleZeroDivisions;
+                var tabPos = posX + i * tickSpacing;
                 Broadcast.AddPolyLinePoint(tabPos, 83);
                 Broadcast.AddPolyLineTerminus(tabPos, 88);
-                scaleTab.AppendString(num.ToString());
+                scaleTab.AppendString(labelValue.ToString());
 
                 // No tab goes after the last number, which keeps the text from running past the
                 // final tick.
                 if (i < numberCount - 1)
                 {
-                    scaleTab.AppendTabs(tabSpace);
+                    scaleTab.AppendTabs(tabsPerGap);
                 }
 
-                num += scaleDirection;
+                labelValue += scaleDirection;
             }
 
             Broadcast.EndPolyLine();
@@ -128,7 +128,7 @@ namespace MILATOR.Wordvote.Interface
             Broadcast.AddCreateText(Sprite(), scaleTab, posX, 73, false, TextAlignEnum.Left);
             // One grid cell per value, each a tick spacing wide, so a grid position equals the
             // index of the chosen value from the left.
-            Broadcast.AddCreateGrid(scaleUnit.upArrow, posX - 4, 91, scaleZeroDivisions * numberCount,
+            Broadcast.AddCreateGrid(scaleUnit.upArrow, posX - 4, 91, tickSpacing * numberCount,
                 0, numberCount, 1, false, false);
             Broadcast.AddKeyAction(KeyEnum.Left, scaleUnit.leftCursor, scaleUnit.dullCursorPalette, scaleUnit.brightCursorPalette);
             Broadcast.AddKeyAction(KeyEnum.Right, scaleUnit.rightCursor, scaleUnit.dullCursorPalette, scaleUnit.brightCursorPalette);
