@@ -55,8 +55,8 @@ namespace MILATOR.Wordvote.Interface
 
             // Broadcast count, for example three lettered answers taking 2, 1 and 1 rows: 1 + 3 +
             // 4 = 8.
-            int entryCalls = isAbcLabelled ? 1 + answerTexts.Length + totalRows : 1 + totalRows;
-            CreateBroadcasts(entryCalls);
+            int broadcastCount = isAbcLabelled ? 1 + answerTexts.Length + totalRows : 1 + totalRows;
+            CreateBroadcasts(broadcastCount);
 
             // The visible window holds at most ListLength rows; longer lists scroll.
             int lastRow = Math.Min(ListLength, totalRows);
@@ -76,26 +76,26 @@ namespace MILATOR.Wordvote.Interface
 
             Broadcast.DebugName = "multipleChoiceContent";
 
-            int y = 1;
+            int rowBroadcastIndex = 1;
             foreach (string answerText in answerTexts)
             {
-                int newContentLength = answerContent[index - 1].DataStreamCount;
-                for (int r = 0; r < newContentLength; r++)
+                int rowCount = answerContent[index - 1].DataStreamCount;
+                for (int r = 0; r < rowCount; r++)
                 {
                     // Each wrapped row of an answer gets its own broadcast, in order, matching the
                     // start given to AddCreateList.
-                    Broadcasts[y].AddListItem(answerContent[index - 1], false);
-                    Broadcasts[y].DebugName = "choiceContent" + index + "-" + r;
-                    y++;
+                    Broadcasts[rowBroadcastIndex].AddListItem(answerContent[index - 1], false);
+                    Broadcasts[rowBroadcastIndex].DebugName = "choiceContent" + index + "-" + r;
+                    rowBroadcastIndex++;
                 }
                 index++;
             }
 
             Broadcast.BeginListMap();
             // One map entry per answer, giving the row span to treat as a single choice.
-            foreach (int y2 in rowsPerAnswer)
+            foreach (int rows in rowsPerAnswer)
             {
-                Broadcast.AddListMap(y2, ColourEnum.DarkGrey3, ColourEnum.Grey);
+                Broadcast.AddListMap(rows, ColourEnum.DarkGrey3, ColourEnum.Grey);
             }
             Broadcast.EndListMap();
 
