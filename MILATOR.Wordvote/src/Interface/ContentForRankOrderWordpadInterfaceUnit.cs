@@ -16,35 +16,35 @@ namespace MILATOR.Wordvote.Interface
   {
     public ContentForRankOrderWordpadInterfaceUnit(string[] answerTexts)
     {
-      // An empty array would make itemTexts 0 and Items[itemTexts - 1] invalid.
+      // An empty array would make displayedItems 0 and Items[displayedItems - 1] invalid.
       if (answerTexts == null || answerTexts.Length == 0) throw new ArgumentException("answers cannot be null or empty");
       // Items take Broadcasts[1..n] and labels take [n+1..2n-1]. For example, 5 answers create 10,
       // with items 1-5 and labels 6-9.
       CreateBroadcasts(1 + answerTexts.Length * 2 - 1); // 1 list, items, and answer
 
       // For example, 6 answers show 4 at a time, while 3 answers show all 3.
-      var itemTexts = Math.Min(4, answerTexts.Length); // The number of items to allow on screen at any given time
-      int wordpadWidth = 145;
+      var displayedItems = Math.Min(ListLength, answerTexts.Length); // The number of items to allow on screen at any given time
+      int contentWidth = 145;
       int i = 1;
 
-      Broadcast.AddCreateList(List = Sprite(null), 4, 56, wordpadWidth, itemTexts, answerTexts.Length, Broadcasts[i], ListEnum.RankOrder, KeyEnum.Question, false, 1, 154, 62, 157, 104, ColourEnum.Blue, true);
+      Broadcast.AddCreateList(List = Sprite(null), 4, 56, contentWidth, displayedItems, answerTexts.Length, Broadcasts[i], ListEnum.RankOrder, KeyEnum.Question, false, 1, 154, 62, 157, 104, ColourEnum.Blue, true);
       Broadcast.AddListSelect(0);
       Scroll = Sprite(null);
 
       // The array always has 4 slots. With fewer than 4 answers, the trailing slots stay null, so
       // LastItem is the last filled slot.
-      Items = new ResourceReference[4];
-      for (int j = 0; j < itemTexts; j++)
+      Items = new ResourceReference[ListLength];
+      for (int j = 0; j < displayedItems; j++)
       {
         Items[j] = Sprite(null);
       }
       FirstItem = Items[0];
-      LastItem = Items[itemTexts - 1];
+      LastItem = Items[displayedItems - 1];
       Broadcast.DebugName = "rankOrderContent";
 
       foreach (var answerText in answerTexts)
       {
-        var rankItemText = new WordpadString(answerText, ColourEnum.Black, FontSizeEnum.Normal, wordpadWidth, 1, false);
+        var rankItemText = new WordpadString(answerText, ColourEnum.Black, FontSizeEnum.Normal, contentWidth, 1, false);
         Broadcasts[i].AddListItem(rankItemText, false);
         Broadcasts[i].DebugName = "itemContent" + i.ToString();
         i++;
