@@ -32,7 +32,7 @@ namespace MILATOR.Wordvote.Interface
 															int progressTotal,
 															string questionText)
 		{
-			WordpadString mainStream = new WordpadString(questionText,
+			WordpadString questionString = new WordpadString(questionText,
 															ColourEnum.Green,
 															FontSizeEnum.Normal,
 															156,
@@ -40,11 +40,11 @@ namespace MILATOR.Wordvote.Interface
 															true);
 
 			// Check if scrolling is required
-			bool hasScrolling = mainStream.DataStreamCount > 2;
+			bool hasScrolling = questionString.DataStreamCount > 2;
 			// Broadcast layout when scrolling: 0 is the main entry, 1 is the fader, 2 onward holds
 			// streamCount - 1 scroll steps, then one list item per line. For 4 lines that is 9
 			// broadcasts: 0, 1, steps 2 to 4, list items 5 to 8.
-			int streamCount = mainStream.DataStreamCount;
+			int streamCount = questionString.DataStreamCount;
 
 			// Create broadcasts
 			CreateBroadcasts(hasScrolling ? 1 + (streamCount * 2)
@@ -103,12 +103,12 @@ namespace MILATOR.Wordvote.Interface
 					{
 						// The last step waits 34 and hands over to the fader. Every other step
 						// waits 50 and then calls the next step.
-						Broadcasts[broadcastIndex].AddMotionWait((ushort)34,
+						Broadcasts[broadcastIndex].AddMotionWait(34,
 																		Broadcasts[1]);
 					}
 					else
 					{
-						Broadcasts[broadcastIndex].AddMotionWait(	 (ushort)50,
+						Broadcasts[broadcastIndex].AddMotionWait(	 50,
 																		Broadcasts[broadcastIndex + 1]);
 					}
 
@@ -121,7 +121,7 @@ namespace MILATOR.Wordvote.Interface
 				{
 					// List items are added in line order, matching the offsets the scroll steps
 					// use.
-					Broadcasts[broadcastIndex].AddListItem(	mainStream, false);
+					Broadcasts[broadcastIndex].AddListItem(	questionString, false);
 					Broadcasts[broadcastIndex].DebugName = "questionContentList" + (lineIndex + 1);
 
 					broadcastIndex++;
@@ -132,10 +132,10 @@ namespace MILATOR.Wordvote.Interface
 				// By default, the text is already shown in the control
 				// Animated scrolling modifies the text directly
 				// Since we're not using scrolling animation, we have to write it out
-				if (streamCount > 0) Broadcast.AddChangeText(		questionPanel.TopText, mainStream);
+				if (streamCount > 0) Broadcast.AddChangeText(		questionPanel.TopText, questionString);
 				// Without scrolling there are at most two lines, one for the top text and one for
 				// the bottom. With zero lines nothing is written.
-				if (streamCount > 1) Broadcast.AddChangeText(		questionPanel.BottomText, mainStream);
+				if (streamCount > 1) Broadcast.AddChangeText(		questionPanel.BottomText, questionString);
 			}
 
 			// Set debug name
