@@ -61,10 +61,9 @@ namespace MILATOR.Wordvote.Interface
             // submitted here.
             if (!string.IsNullOrEmpty(text))
             {
-                IWordvoteGame iwvGame = game as IWordvoteGame;
                 // The sprite id is turned into a field index so the game knows which text box the
                 // answer came from.
-                iwvGame.OnPlayerCommandSubmitText(node.Player as WordVotePlayer, text, base.GetTextboxFieldIndex(sourceSpriteId));
+                (game as IWordvoteGame).OnPlayerCommandSubmitText(node.Player as WordVotePlayer, text, base.GetTextboxFieldIndex(sourceSpriteId));
             }
         }
 

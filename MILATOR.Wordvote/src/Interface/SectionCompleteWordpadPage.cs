@@ -34,11 +34,9 @@ namespace MILATOR.Wordvote.Interface
         protected override Type[] ListRequiredInterfaceUnits()
         {
             // These units must exist in the interface before the page can be drawn.
-            Type[] list = new Type[] { typeof(SectionCompleteWordpadInterfaceUnit),
+            return new Type[] { typeof(SectionCompleteWordpadInterfaceUnit),
                                        typeof(WaitingSquaresWordpadInterfaceUnit), typeof(SpecialButtonsWordpadInterfaceUnit), typeof(ContentForSpecialButtonsWordpadInterfaceUnit)
                                      };
-
-            return list;
         }
     }
 }
