@@ -39,7 +39,7 @@ namespace MILATOR.Wordvote.Interface
             {
                 // Seeded from the clock, so two pages built within the same tick get the same
                 // shuffle.
-                Random pRand = new Random((int)DateTime.Now.Ticks);
+                Random random = new Random((int)DateTime.Now.Ticks);
 
                 //Create initial one way mapping
                 int[] oneWay = new int[answerTexts.Length];
@@ -51,10 +51,10 @@ namespace MILATOR.Wordvote.Interface
                 // Builds a random permutation of the indices through repeated random swaps. A swap
                 // may pair an index with itself.
                 int swapCount = 2 * answerTexts.Length;
-                for (int y = 0; y < swapCount; y++)
+                for (int swap = 0; swap < swapCount; swap++)
                 {
-                    int aIndex = pRand.Next(0, answerTexts.Length);
-                    int bIndex = pRand.Next(0, answerTexts.Length);
+                    int aIndex = random.Next(0, answerTexts.Length);
+                    int bIndex = random.Next(0, answerTexts.Length);
 
                     int temp = oneWay[aIndex];
                     oneWay[aIndex] = oneWay[bIndex];
@@ -74,7 +74,7 @@ namespace MILATOR.Wordvote.Interface
                 // 3 with 1, which gives correctRankOrder {2,3,0,1}.
                 swapCount = oneWay.Length / 2;
                 int oneWayIndex = 0;
-                for (int y = 0; y < swapCount; y++)
+                for (int swap = 0; swap < swapCount; swap++)
                 {
                     int aIndex = oneWay[oneWayIndex++];
                     int bIndex = oneWay[oneWayIndex++];
@@ -134,8 +134,7 @@ namespace MILATOR.Wordvote.Interface
                 selectedIndex = this.correctRankOrder[selectedIndex];
             }
 
-            IWordvoteGame iwvGame = game as IWordvoteGame;
-            iwvGame.OnPlayerCommandSubmitChoices(node.Player as WordVotePlayer, isChecked, selectedIndex);
+            (game as IWordvoteGame).OnPlayerCommandSubmitChoices(node.Player as WordVotePlayer, isChecked, selectedIndex);
         }
 
         protected override void AddToRedrawPaintStream(PaintStream paintStream, WordpadPlayer player, WordpadInterface parentInterface)
@@ -166,9 +165,9 @@ namespace MILATOR.Wordvote.Interface
             // The hint must be a non-empty list of ranked positions. Its count picks the next
             // RankSubmit label, so RankSubmit must have more entries than there are answers ranked
             // so far.
-            List<int> rankSubmit = hint as List<int>;
+            List<int> rankedPositions = hint as List<int>;
 
-            if (rankSubmit == null || rankSubmit.Count == 0)
+            if (rankedPositions == null || rankedPositions.Count == 0)
             {
                 //shouldn't happen...
                 throw new ArgumentException("hint was not of expected type");
@@ -184,7 +183,7 @@ namespace MILATOR.Wordvote.Interface
             paintStream.AddKeyUnlock();
             //reset the left text (if necessary)
             paintStream.AddChangeVisibility(specialButtons.LeftText, false, true);
-            paintStream.AddChangeText(specialButtons.LeftText, rankOrderContent.RankSubmit[rankSubmit.Count]);
+            paintStream.AddChangeText(specialButtons.LeftText, rankOrderContent.RankSubmit[rankedPositions.Count]);
             paintStream.AddChangeVisibility(specialButtons.LeftText, true, true);
 
             paintStream.BeginListMap();
@@ -197,7 +196,7 @@ namespace MILATOR.Wordvote.Interface
 
                 // Ranked items are shown yellow and unranked items grey on blue, one list-map
                 // entry per subitem in order.
-                if (rankSubmit.Contains(checkIndex))
+                if (rankedPositions.Contains(checkIndex))
                 {
                     //may as well just overwrite colours - no need to solely modify alpha
                     paintStream.AddListMap(1, ColourEnum.Clear, ColourEnum.Yellow);
