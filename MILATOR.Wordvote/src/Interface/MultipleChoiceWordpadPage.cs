@@ -94,9 +94,9 @@ namespace MILATOR.Wordvote.Interface
 
 		protected override void AddToRedrawPaintStream(PaintStream paintStream, WordpadPlayer player, WordpadInterface parentInterface)
 		{
-			WordvoteGameNode node = player.GameNode as WordvoteGameNode;
+			WordvoteGameNode gameNode = player.GameNode as WordvoteGameNode;
 
-			if (node.HasSubmitted)
+			if (gameNode.HasSubmitted)
 			{
 				// Update check sizes
 				MultipleChoiceRecord mcRecord = WordvoteApp.TheFactory.TheGame.FindRecord(player, player.CurrentZone.Data as Item) as MultipleChoiceRecord;

@@ -113,13 +113,13 @@ namespace MILATOR.Wordvote.Interface
 		/// <param name="parentInterface">The parent interface that has been added to the device.</param>
 		protected override void AddToRedrawPaintStream(PaintStream paintStream, WordpadPlayer player, WordpadInterface parentInterface)
 		{
-			// The player's game node must be a WordvoteGameNode; any other type leaves testNode
+			// The player's game node must be a WordvoteGameNode; any other type leaves gameNode
 			// null and the next line throws.
-			WordvoteGameNode testNode = player.GameNode as WordvoteGameNode;
+			WordvoteGameNode gameNode = player.GameNode as WordvoteGameNode;
 			// Rebuilds the locked state that the submit behaviour produced live, so a redraw after
 			// names were entered still shows grey fields, the Edit label and a blocked editor. The
 			// false redraw flags leave repainting to the stream as a whole.
-			if (testNode.NameEntered)
+			if (gameNode.NameEntered)
 			{
 				AddFieldLock(forenameEntry, paintStream, false);
 				AddFieldLock(surnameEntry, paintStream, false);
@@ -212,10 +212,10 @@ namespace MILATOR.Wordvote.Interface
 		/// <param name="key">The key that was used.</param>
 		public override void ProcessKeyPress(IWordpadGame game, WordpadDeviceNode node, KeyEnum key)
 		{
-			WordvoteGameNode testNode = node.Player.GameNode as WordvoteGameNode;
+			WordvoteGameNode gameNode = node.Player.GameNode as WordvoteGameNode;
 
 			// F1 is ignored until a name has been entered.
-			if (key == KeyEnum.F1 && testNode.NameEntered)
+			if (key == KeyEnum.F1 && gameNode.NameEntered)
 			{
 				game.OnWordpadCommandLobby(node.WordpadPlayer, true);
 			}

@@ -15,7 +15,7 @@ namespace MILATOR.Wordvote.Interface
     /// </summary>
     public class ScaleWordpadPage : QuizWordpadPage
     {
-        private int scaleDivisions;
+        private int scaleValueCount;
         private int scaleDirection;
         private int scaleMinimum;
         private int scaleMaximum;
@@ -29,13 +29,13 @@ namespace MILATOR.Wordvote.Interface
         {
             this.scaleMaximum = scaleMaximum;
             this.scaleMinimum = scaleMinimum;
-            this.scaleDivisions = Math.Abs(scaleMaximum - scaleMinimum) + 1;
+            this.scaleValueCount = Math.Abs(scaleMaximum - scaleMinimum) + 1;
             this.scaleDirection = scaleMaximum > scaleMinimum ? 1 : -1;
 
             // This must match what ContentForScaleWordpadInterfaceUnit accepts, which is 1 to 10
             // divisions. Checking here fails while the page is built rather than later when it is
             // drawn.
-            if (scaleDivisions < 2 || scaleDivisions > 11)
+            if (scaleValueCount < 2 || scaleValueCount > 11)
             {
                 throw new ArgumentOutOfRangeException("divisions must be in range 2-11");
             }
@@ -75,10 +75,10 @@ namespace MILATOR.Wordvote.Interface
         protected override void AddToRedrawPaintStream(PaintStream paintStream, WordpadPlayer player,
             WordpadInterface parentInterface)
         {
-            var am = player.GameNode as WordvoteGameNode;
+            var gameNode = player.GameNode as WordvoteGameNode;
             // After a submission the arrow is put back on the recorded position. Before one, the
             // right special button and its text stay hidden.
-            if (am.HasSubmitted)
+            if (gameNode.HasSubmitted)
             {
                 var input = MILATOR.Wordvote.Application.WordvoteApp.TheFactory.TheGame.FindRecord(
                     player as WordVotePlayer, player.CurrentZone.Data as Item) as NumberScaleRecord;

@@ -11,10 +11,10 @@ namespace MILATOR.Wordvote.Interface
             // Only one broadcast and sprite are used: a single rectangle that cycles between light
             // blue and yellow.
             CreateBroadcasts(1);
-            ResourceReference rr1 = Sprite();
+            ResourceReference bar = Sprite();
 
-            Broadcast.AddCreateRectangle(rr1, 45, 68, 70, 1, ColourEnum.Yellow, false);
-            Broadcast.AddMotionColour(rr1, ColourEnum.LightBlue, ColourEnum.Yellow,MotionColourEnum.Linear,0);
+            Broadcast.AddCreateRectangle(bar, 45, 68, 70, 1, ColourEnum.Yellow, false);
+            Broadcast.AddMotionColour(bar, ColourEnum.LightBlue, ColourEnum.Yellow,MotionColourEnum.Linear,0);
             Broadcast.DebugName = "waitingSquares1";
             AddMainEntryCall(Broadcast);
         }
