@@ -49,11 +49,11 @@ namespace MILATOR.Wordvote.Logic
             // and -1 gives 1. The array must be no longer than Subitems, and every subitem must be
             // a ChoiceSubitem.
             int mark = 0;
-            for (int safe = 0; safe < selectedSubItems.Length; safe++)
+            for (int i = 0; i < selectedSubItems.Length; i++)
             {
-                if (selectedSubItems[safe])
+                if (selectedSubItems[i])
                 {
-                    var choice = Subitems[safe] as ChoiceSubitem;
+                    var choice = Subitems[i] as ChoiceSubitem;
                     mark += choice.Marks;
                 }
             }

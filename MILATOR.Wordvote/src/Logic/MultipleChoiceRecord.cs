@@ -47,9 +47,9 @@ namespace MILATOR.Wordvote.Logic
                 return false;
             }
 
-            MultipleChoiceRecord r = (MultipleChoiceRecord)previousRecord;
+            MultipleChoiceRecord previous = (MultipleChoiceRecord)previousRecord;
             // Same player on the same item means the new answer supersedes the old one.
-            return (r.Player == Player && r.SourceItem == SourceItem);
+            return (previous.Player == Player && previous.SourceItem == SourceItem);
         }
 
         public override int? Marks
@@ -144,19 +144,19 @@ namespace MILATOR.Wordvote.Logic
                 else if (goToResult == Xml.ChoiceElement)
                 {
                     // A non-numeric value throws FormatException rather than XmlException.
-                    int item = int.Parse(data);
-                    if (item < 1)
+                    int choice = int.Parse(data);
+                    if (choice < 1)
                     {
                         throw new XmlException("invalid data");
                     }
 
                     // Grows the list on demand, e.g. choice 3 on an empty list adds three falses
                     // and then sets index 2.
-                    for (; selectedSubItems.Count < item; selectedSubItems.Add(false))
+                    for (; selectedSubItems.Count < choice; selectedSubItems.Add(false))
                     {
                         // Add all extra options.
                     }
-                    selectedSubItems[item - 1] = true;
+                    selectedSubItems[choice - 1] = true;
                 }
                 else
                 {

@@ -47,8 +47,8 @@ namespace MILATOR.Wordvote.Logic
                 return false;
             }
 
-            var previousGridRecord = (NumberScaleRecord)previousRecord;
-            return previousGridRecord.Player == Player && previousGridRecord.SourceItem == SourceItem;
+            var previous = (NumberScaleRecord)previousRecord;
+            return previous.Player == Player && previous.SourceItem == SourceItem;
         }
 
         public override string ToString()
@@ -87,9 +87,9 @@ namespace MILATOR.Wordvote.Logic
 
                 // This reads the element's content and moves past the element, so the next
                 // GoToElement starts at the following sibling.
-                var subtree = xml.ReadElementContentAsString();
+                var content = xml.ReadElementContentAsString();
 
-                if (ParseCommonElements(WordvoteApp.TheRegister, WordvoteApp.TheFactory.TheQuiz, currentElement, subtree))
+                if (ParseCommonElements(WordvoteApp.TheRegister, WordvoteApp.TheFactory.TheQuiz, currentElement, content))
                 {
                     // it was a common element
                 }
@@ -97,7 +97,7 @@ namespace MILATOR.Wordvote.Logic
                 {
                     // int.Parse throws on text that is not a number, so a malformed value aborts
                     // the read.
-                    ScaleValue = int.Parse(subtree);
+                    ScaleValue = int.Parse(content);
                 }
                 else
                 {

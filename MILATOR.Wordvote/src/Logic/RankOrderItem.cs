@@ -116,7 +116,7 @@ namespace MILATOR.Wordvote.Logic
 
             var record = records[0] as RankOrderRecord;
 
-            int N = record.RankedSubitems.Length;
+            int rankCount = record.RankedSubitems.Length;
             // The record must rank every sub-item exactly once in length, or the labels cannot be
             // mapped, so a mismatch throws.
             if (record.RankedSubitems.Length != Subitems.Count)
@@ -124,7 +124,7 @@ namespace MILATOR.Wordvote.Logic
                 throw new InvalidOperationException("invalid record length");
             }
 
-            if (answerIndex >= N)
+            if (answerIndex >= rankCount)
             {
                 return null;
             }
@@ -132,7 +132,7 @@ namespace MILATOR.Wordvote.Logic
             // The value at answerIndex is the sub-item placed at that rank. Out-of-range entries
             // give null rather than throwing.
             int order = record.RankedSubitems[answerIndex];
-            if (order < 0 || order >= N)
+            if (order < 0 || order >= rankCount)
             {
                 return null;
             }

@@ -315,7 +315,7 @@ namespace MILATOR.Wordvote.Logic
 			get
 			{
 				int count = 0;
-				string str = null;
+				string report = null;
 
 				// Numbers count every item, including those without errors, so they match the
 				// quiz's question order.
@@ -327,18 +327,18 @@ namespace MILATOR.Wordvote.Logic
 						count++;
 						if (count > 1)
 						{
-							str += "\r\n";
+							report += "\r\n";
 						}
-						str += "● " + Resources.ExportQuestion[0] + itemNumber + ": " + item.ErrorReport;
+						report += "● " + Resources.ExportQuestion[0] + itemNumber + ": " + item.ErrorReport;
 
 						// At most three errors are reported; returns null when no item has an
 						// error.
-						if (count == 3) return str;
+						if (count == 3) return report;
 					}
 
 					itemNumber++;
 				}
-				return str;
+				return report;
 			}
 		}
 	}
