@@ -821,13 +821,13 @@ namespace MILATOR.Wordvote.Logic
             }
             else
             {
-                int repeated = 0; // The number of times this game allows repeats
+                int delayTime = 0;
 
                 OpenEndedItem openEnded = player.CurrentZone.Data as OpenEndedItem;
                 if (openEnded != null)
                 {
                     game.HasSubmitted = true;
-                    AddRecord(new OpenEndedRecord(player, openEnded, textContent, repeated));
+                    AddRecord(new OpenEndedRecord(player, openEnded, textContent, delayTime));
 
                     Record[] records = FindRecords(player, openEnded);
                     // The open-ended item accepts answers until the submission limit is reached,
@@ -850,7 +850,7 @@ namespace MILATOR.Wordvote.Logic
                         game.HasSubmitted = true;
                         // Accepted answers are trimmed before they are stored, so stray spaces at
                         // either end do not affect matching.
-                        AddRecord(new AcceptedAnswerRecord(player, accepted, textContent.Trim(), repeated));
+                        AddRecord(new AcceptedAnswerRecord(player, accepted, textContent.Trim(), delayTime));
                         OnWordpadCommandNext(player);
                     }
                 }
@@ -869,15 +869,15 @@ namespace MILATOR.Wordvote.Logic
         {
             WordvoteGameNode game = player.GameNode as WordvoteGameNode; // Type is defined by caller, keep static type
 
-            int repeated = 0; // The number of times this game allows repeats
+            int delayTime = 0;
 
             MultipleChoiceItem multiple = player.CurrentZone.Data as MultipleChoiceItem;
             if (multiple != null)
             {
                 int numChecked = 0;
-                foreach (bool i in choices)
+                foreach (bool isChecked in choices)
                 {
-                    if (i) { numChecked++; }
+                    if (isChecked) { numChecked++; }
                 }
                 // A multiple-choice answer counts only when exactly the allowed number of boxes is
                 // checked. Fewer or more leaves it unsubmitted and the player stays on the item.
@@ -886,7 +886,7 @@ namespace MILATOR.Wordvote.Logic
 
                 if (game.HasSubmitted)
                 {
-                    AddRecord(new MultipleChoiceRecord(player, multiple, choices, repeated));
+                    AddRecord(new MultipleChoiceRecord(player, multiple, choices, delayTime));
                     OnWordpadCommandNext(player);
                 }
                 return;
@@ -897,7 +897,7 @@ namespace MILATOR.Wordvote.Logic
             {
                 // A check list is recorded on every change but never moves the player on by
                 // itself.
-                AddRecord(new CheckListRecord(player, checkList, choices, repeated));
+                AddRecord(new CheckListRecord(player, checkList, choices, delayTime));
                 return;
             }
 
@@ -936,7 +936,7 @@ namespace MILATOR.Wordvote.Logic
                     if (game.RankedSubitems.Count == rankOrder.Subitems.Count)
                     {
                         game.HasSubmitted = true;
-                        AddRecord(new RankOrderRecord(player, rankOrder, game.RankedSubitems.ToArray(), repeated));
+                        AddRecord(new RankOrderRecord(player, rankOrder, game.RankedSubitems.ToArray(), delayTime));
                         game.RankedSubitems = null;
 
                         OnWordpadCommandNext(player);
@@ -957,21 +957,21 @@ namespace MILATOR.Wordvote.Logic
         {
             WordvoteGameNode game = player.GameNode as WordvoteGameNode; // Type is defined by caller, keep static type
 
-            int repeated = 0; // The number of times this game allows repeats
+            int delayTime = 0;
 
-            NumberScaleItem number = player.CurrentZone.Data as NumberScaleItem;
-            if (number != null)
+            NumberScaleItem scale = player.CurrentZone.Data as NumberScaleItem;
+            if (scale != null)
             {
                 // The raw value counts steps from zero, so it can range from 0 to the width of the
                 // scale. A scale from 1 to 5 accepts 0 to 4.
-                if (scaleValue < 0 || scaleValue > System.Math.Abs(number.ScaleMinimum - number.ScaleMaximum))
+                if (scaleValue < 0 || scaleValue > System.Math.Abs(scale.ScaleMinimum - scale.ScaleMaximum))
                 {
                     InvokePlayerEventUpdate(player); // Should not be hit, but just in case
                 }
                 else
                 {
                     game.HasSubmitted = true;
-                    AddRecord(new NumberScaleRecord(player, number, scaleValue, repeated));
+                    AddRecord(new NumberScaleRecord(player, scale, scaleValue, delayTime));
                     OnWordpadCommandNext(player);
                 }
             }
@@ -1194,9 +1194,7 @@ namespace MILATOR.Wordvote.Logic
             if (!game.HasSubmitted)
                 return; // Maximum number of choices not made or text followed by enter not provided
 
-            Zone nextZone = null;
-
-            nextZone = player.CurrentZone.GetLinkedZone(ZoneLinkEnum.Online); // Get mainline zone
+            Zone nextZone = player.CurrentZone.GetLinkedZone(ZoneLinkEnum.Online); // Get mainline zone
 
             // The player only moves when a different mainline zone is linked, so the last zone or
             // a zone that links to itself leaves the player where they are.
