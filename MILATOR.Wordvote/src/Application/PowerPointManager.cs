@@ -661,10 +661,9 @@ namespace MILATOR.Wordvote.Application
                     return;
                 }
 
-                Microsoft.Office.Interop.PowerPoint.Application check = this.application;
                 // Reading any property fails once PowerPoint has closed, which triggers the
                 // disconnect.
-                string version = check.Version;
+                string version = this.application.Version;
             }
             catch
             {

@@ -153,12 +153,12 @@ namespace MILATOR.Wordvote.Logic
 
 		public override string GetAnswerLabel(int index)
 		{
-			return AnswerTitle + " " + ValueToString(index).ToString();
+			return AnswerTitle + " " + ValueToString(index);
 		}
 
 		public override string GetAnswerShortLabel(int index)
 		{
-			return AnswerTitle.Substring(0, 1) + ValueToString(index).ToString();
+			return AnswerTitle.Substring(0, 1) + ValueToString(index);
 		}
 
 		public override SumModeEnum ResponseDetailMode

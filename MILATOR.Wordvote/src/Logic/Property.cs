@@ -42,11 +42,10 @@ namespace MILATOR.Wordvote.Logic
                         this.value = value;
                     else if (value is String)
                     {
-                        System.Type type = ValueType;
                         // GetMethod returns null when ValueType has no public static
                         // Parse(string), so Invoke then fails; a failing Parse surfaces wrapped in
                         // a TargetInvocationException.
-                        MethodInfo mi = type.GetMethod("Parse", new Type[] { typeof(string) });
+                        MethodInfo mi = ValueType.GetMethod("Parse", new Type[] { typeof(string) });
                         this.value = mi.Invoke(null, new object[] { value });
                     }
                     else

@@ -50,7 +50,7 @@ namespace MILATOR.Wordvote.Logic
 				Player.ExportOrder = identity.ImportOrder;
 				
 				identity.IsTaken = true;
-				identity.TakenBy = (WordVotePlayer)(object)Player;
+				identity.TakenBy = (WordVotePlayer)Player;
 			}
 
 			return true;
