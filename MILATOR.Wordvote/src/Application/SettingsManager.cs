@@ -136,16 +136,16 @@ namespace MILATOR.Wordvote.Application
                     reader.Close();
                 }
 
-                string realName = name.ToLower();
+                string lowerName = name.ToLower();
                 string valueText;
-                if (registryXmlDictionary.TryGetValue(realName, out valueText))
+                if (registryXmlDictionary.TryGetValue(lowerName, out valueText))
                 {
-                    AddToLog("retreived: " + realName + "=" + valueText);
+                    AddToLog("retreived: " + lowerName + "=" + valueText);
                     return valueText;
                 }
                 else
                 {
-                    AddToLog("could not retreive: " + realName);
+                    AddToLog("could not retreive: " + lowerName);
                     return null;
                 }
             }
@@ -193,8 +193,8 @@ namespace MILATOR.Wordvote.Application
             // look first in the registry.xml file
             //
 
-            string regyvalue = ReadFromRegistryXml(name);
-            if (regyvalue != null) return regyvalue;
+            string xmlValue = ReadFromRegistryXml(name);
+            if (xmlValue != null) return xmlValue;
 
             try
             {

@@ -28,9 +28,9 @@ namespace MILATOR.Wordvote.Toolbox
         /// <summary>
         /// A Reset is raised because the single-item Add event cannot carry a range.
         /// </summary>
-        public void AddRange(IEnumerable<T> newItem)
+        public void AddRange(IEnumerable<T> newItems)
         {
-            base.AddRange(newItem);
+            base.AddRange(newItems);
             OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
 
