@@ -35,7 +35,7 @@ namespace MILATOR.Wordvote.View
 			// The same list is locked again inside Build; the lock is re-entrant on this thread.
 			lock (Application.WordvoteApp.TheFactory.TheGame.Records)
 			{
-				Build(buildMode, (List<Record>)(Application.WordvoteApp.TheFactory.TheGame.Records));
+				Build(buildMode, Application.WordvoteApp.TheFactory.TheGame.Records);
 			}
 		}
 

@@ -22,7 +22,7 @@ namespace MILATOR.Wordvote.View
             try
             {
                 string output = GetLogOutput(item, "\t");
-                System.Windows.Clipboard.SetText(output.ToString());
+                System.Windows.Clipboard.SetText(output);
             }
             catch (Exception)
             {

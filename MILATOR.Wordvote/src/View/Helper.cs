@@ -60,10 +60,10 @@ namespace MILATOR.Wordvote.View
 				if (candidate is TabPanel)
 					return (TabPanel)(candidate);
 
-				object panel = FindVirtualizingTabPanel(candidate) as TabPanel;
+				TabPanel panel = FindVirtualizingTabPanel(candidate);
 
 				if (panel != null)
-					return (TabPanel)(panel);
+					return panel;
 			}
 
 			return null;
