@@ -487,7 +487,6 @@ namespace MILATOR.Wordvote.View
     private void TabDragDown(object sender, MouseButtonEventArgs e)
     {
       Visual originalSource = e.OriginalSource as Visual;
-      Window parent = System.Windows.Window.GetWindow(this.QuestionTabs);
 
       TabItem item = this.QuestionTabs.ContainerFromElement(originalSource) as TabItem;
       this.dragSourceTab = null;
@@ -521,7 +520,6 @@ namespace MILATOR.Wordvote.View
       if (this.dragSourceTab != null)
       {
         Visual originalSource = e.OriginalSource as Visual;
-        Window parent = System.Windows.Window.GetWindow(this.QuestionTabs);
 
         TabItem item = this.QuestionTabs.ContainerFromElement(originalSource) as TabItem;
         if (item != null)
@@ -577,7 +575,6 @@ namespace MILATOR.Wordvote.View
       if (this.dragSourceTab != null)
       {
         Visual originalSource = e.OriginalSource as Visual;
-        Window parent = System.Windows.Window.GetWindow(this.QuestionTabs);
 
         TabItem item = this.QuestionTabs.ContainerFromElement(originalSource) as TabItem;
         if (item != null)
@@ -614,14 +611,14 @@ namespace MILATOR.Wordvote.View
                 // swap content
                 TabItem a = this.QuestionTabs.Items[i] as TabItem;
                 TabItem b = this.QuestionTabs.Items[i + 1] as TabItem;
-                QuestionControl taEmp = a.Content as QuestionControl;
-                QuestionControl tbEmp = b.Content as QuestionControl;
+                QuestionControl aContent = a.Content as QuestionControl;
+                QuestionControl bContent = b.Content as QuestionControl;
                 // Contents are cleared before being reassigned because a control cannot be the
                 // content of two tabs at once.
                 a.Content = null;
                 b.Content = null;
-                a.Content = tbEmp;
-                b.Content = taEmp;
+                a.Content = bContent;
+                b.Content = aContent;
 
                 // swap question
                 WordvoteApp.TheFactory.TheQuiz.Items.Swap(i, i + 1);
@@ -637,12 +634,12 @@ namespace MILATOR.Wordvote.View
               {
                 TabItem a = this.QuestionTabs.Items[i] as TabItem;
                 TabItem b = this.QuestionTabs.Items[i + 1] as TabItem;
-                QuestionControl taEmp = a.Content as QuestionControl;
-                QuestionControl tbEmp = b.Content as QuestionControl;
+                QuestionControl aContent = a.Content as QuestionControl;
+                QuestionControl bContent = b.Content as QuestionControl;
                 a.Content = null;
                 b.Content = null;
-                a.Content = tbEmp;
-                b.Content = taEmp;
+                a.Content = bContent;
+                b.Content = aContent;
 
                 // swap question
                 WordvoteApp.TheFactory.TheQuiz.Items.Swap(i, i + 1);
@@ -650,12 +647,12 @@ namespace MILATOR.Wordvote.View
             }
 
             // update tab indices
-            int results = 0;
-            foreach (TabItem i in this.QuestionTabs.Items)
+            int tabIndex = 0;
+            foreach (TabItem tab in this.QuestionTabs.Items)
             {
               // Indices are rebuilt from the new order so later drags and error lookups stay
               // consistent.
-              i.TabIndex = results++;
+              tab.TabIndex = tabIndex++;
             }
 
             // update selected tab
