@@ -16,13 +16,13 @@ namespace MILATOR.Wordvote.View
 
             foreach (var choice in choices)
             {
-                this.Formats.Items.Add(choice);
+                this.Choices.Items.Add(choice);
             }
             // An index outside the choices leaves nothing selected, so OK would return -1, the
             // same as Cancel.
-            this.Formats.SelectedIndex = defaultChoice;
+            this.Choices.SelectedIndex = defaultChoice;
 
-            this.OkButton.Click += (sender, e) => this.InvokeReturn(this.Formats.SelectedIndex);
+            this.OkButton.Click += (sender, e) => this.InvokeReturn(this.Choices.SelectedIndex);
             // -1 is the cancel signal that callers test for.
             this.CancelButton.Click += (sender, e) => this.InvokeReturn(-1);
         }
