@@ -239,7 +239,7 @@ namespace MILATOR.Wordvote.View
                     AnswerH.Text
                 };
 
-                var answerCorrects = new int[]
+                var answerMarks = new int[]
                 {
                     MarksA.Value,
                     MarksB.Value,
@@ -267,7 +267,7 @@ namespace MILATOR.Wordvote.View
                 for (int i = 0; i < labels.Length; i++)
                 {
                     var label = labels[i];
-                    var marks = answerCorrects[i];
+                    var marks = answerMarks[i];
 
                     // Blank or whitespace-only answers are skipped with their marks, so rows A,
                     // blank, C give two subitems and later rows move up on reload.

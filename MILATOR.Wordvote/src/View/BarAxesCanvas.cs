@@ -179,19 +179,19 @@ namespace MILATOR.Wordvote.View
                 for (int i = 0; i < dataLabels.Length; i++)
                 {
                     double x2 = InnerLeft + categoryWidth * i;
-                    double yy = 0;
+                    double positionLabelHeight = 0;
                     if (PositionLabelType != PositionLabelEnum.None)
                     {
                         FormattedText posText = new FormattedText(Analyser.GetPositionLabel(PositionLabelType, i), cultureInfo, FlowDirection.LeftToRight, Typeface, categoryLetterTextSize, Brushes.LightGray);
                         if (posText.Width > categoryWidth)
                             posText = new FormattedText(Analyser.GetPositionLabel(PositionLabelType, i), cultureInfo, FlowDirection.LeftToRight, Typeface, categoryLetterTextSize * categoryWidth / posText.Width, Brushes.LightGray);
                         dc.DrawText(posText, new Point(x2 + (categoryWidth - posText.Width) / 2, InnerBottom + shortTickLength));
-                        yy = posText.Height;
+                        positionLabelHeight = posText.Height;
                     }
                     FormattedText labelText = new FormattedText(dataLabels[i], cultureInfo, FlowDirection.LeftToRight, Typeface, axisTitleTextSize, Brushes.White);
                     labelText.MaxTextWidth = categoryWidth;
                     labelText.MaxLineCount = 1;
-                    dc.DrawText(labelText, new Point(x2 + (categoryWidth - labelText.Width) / 2, InnerBottom + longTickLength + yy));
+                    dc.DrawText(labelText, new Point(x2 + (categoryWidth - labelText.Width) / 2, InnerBottom + longTickLength + positionLabelHeight));
                 }
 
                 //horizontal axes lines

@@ -186,9 +186,9 @@ namespace MILATOR.Wordvote.View {
 				QuestionTextBox.Text = item.Question;
 				int index = 0;
 				// Boxes beyond the item's subitem count keep their previous text and marks.
-				foreach (ChoiceSubitem i in LinkedItem.Subitems) {
-					answerSet[index].Text = i.Label;
-					marksSet[index].Value = i.Marks;
+				foreach (ChoiceSubitem subitem in LinkedItem.Subitems) {
+					answerSet[index].Text = subitem.Label;
+					marksSet[index].Value = subitem.Marks;
 					index++;
 					// Stops at eight, because subitems past H have no box to show them.
 					if (index == answerSet.Length) break; //In case items in LinkedItem exceed answers available

@@ -78,7 +78,7 @@ namespace MILATOR.Wordvote.View
             // gives h = 236 and a radius of about 66.
             double w = ActualWidth, h = ActualHeight - TopTitle.ActualHeight;
             double outerRadius = h * 0.28, innerRadius = 0;
-            double angle, rotaion = 0;
+            double angle, rotation = 0;
 
             Canvas.Children.Clear();
             for (int s = 0; s < LinkedAnalyser.SummaryData.Count; s++)
@@ -98,8 +98,8 @@ namespace MILATOR.Wordvote.View
                     CentreX = w * 0.5,
                     CentreY = h * 0.5,
                     WedgeAngle = angle,
-                    RotationAngle = rotaion,
-                    Fill = barBrush,
+                    RotationAngle = rotation,
+                    Fill = sliceBrush,
                     Stroke = System.Windows.Media.Brushes.Black
                 };
                 
@@ -109,7 +109,7 @@ namespace MILATOR.Wordvote.View
 
                 // This is the middle of the slice, measured clockwise from twelve o'clock. That is
                 // why x uses sin and y uses minus cos: canvas y grows downward.
-                double labelAngle = rotaion + angle / 2;
+                double labelAngle = rotation + angle / 2;
                 
                 if (LinkedAnalyser.PositionLabelType != PositionLabelEnum.None)
                 {
@@ -169,7 +169,7 @@ namespace MILATOR.Wordvote.View
                 } // block declaration
 
                 // The next slice starts where this one ends.
-                rotaion += angle;
+                rotation += angle;
             } // for
         } // Redraw method
 
@@ -182,6 +182,6 @@ namespace MILATOR.Wordvote.View
 
         private bool lastIsError;
         private Typeface typeface = new Typeface("HelveticaNeueLT Com 65 Md");
-        private Brush barBrush = new LinearGradientBrush(Color.FromRgb(16, 160, 240), Color.FromRgb(0, 144, 224), 0);
+        private Brush sliceBrush = new LinearGradientBrush(Color.FromRgb(16, 160, 240), Color.FromRgb(0, 144, 224), 0);
     } // class
 }

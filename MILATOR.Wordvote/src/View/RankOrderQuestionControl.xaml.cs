@@ -245,7 +245,7 @@ namespace MILATOR.Wordvote.View
 
             // This cast assumes the linked item is a RankOrderItem. Any other item type throws
             // InvalidCastException here.
-            RankOrderItem ROI = (RankOrderItem)this.LinkedItem;
+            RankOrderItem item = (RankOrderItem)this.LinkedItem;
 
             // Set the fields in the linked item to how they are set in the
             // user interface elements.
@@ -276,14 +276,14 @@ namespace MILATOR.Wordvote.View
                 
                 // Using local variable for question text box and numeric because
                 // those values are fine and already known.
-                ROI.Question = this.QuestionTextBox.Text;
-                ROI.Marks = this.Marks.Value;
+                item.Question = this.QuestionTextBox.Text;
+                item.Marks = this.Marks.Value;
                 
                 // Clear out the list in the linked item. We only clear out the subitems and
                 // rebuild them. This may be inefficient but the number of answers is small and it is much 
                 // simpler to code then trying to guess what to add and remove to make the linked item match
                 // the textbox user interface.
-                ROI.Subitems.Clear();
+                item.Subitems.Clear();
                 
                 // Use a loop to construct the subitems add the subitems back in from the user interface.
                 // This is much easier then trying to remember which UI element goes into the linked item.
@@ -294,12 +294,12 @@ namespace MILATOR.Wordvote.View
                     if (!string.IsNullOrWhiteSpace(Answer)) {
                         // Every subitem gets the same second argument, 0. An answer's rank comes
                         // only from its position in the Subitems list.
-                        ROI.Subitems.Add(new ChoiceSubitem(Answer, 0));
+                        item.Subitems.Add(new ChoiceSubitem(Answer, 0));
                     } // if not empty
                 } // foreach
 
                 // Let's not forget attachments
-                ROI.PowerPointAttachment = this.powerPointAttachment;
+                item.PowerPointAttachment = this.powerPointAttachment;
 
             } else {
                 // Set the user interface with the values that are set in this linked item.
@@ -330,19 +330,19 @@ namespace MILATOR.Wordvote.View
                 
                 // Using local variable for question text box and numeric because
                 // those values are fine and already known.
-                this.QuestionTextBox.Text = ROI.Question;
+                this.QuestionTextBox.Text = item.Question;
                 // Setting the Text properties in this branch raises TextChanged, which sets
                 // IsChanged. The next loss of focus then writes these same values back into the
                 // item.
-                this.Marks.Value = ROI.Marks;
+                this.Marks.Value = item.Marks;
                 
                 // Need user interface box counter
                 int i = 0;
 
                 // Enumerate through subitems set all the textboxes.
-                foreach (ChoiceSubitem CSI in this.LinkedItem.Subitems) {
+                foreach (ChoiceSubitem subitem in this.LinkedItem.Subitems) {
                     // Set this text box with the contest of this choice item.
-                    Answers[i].Text = CSI.Label;
+                    Answers[i].Text = subitem.Label;
 
                     // Increment which user interface element we are going to use next
                     i++;
@@ -356,7 +356,7 @@ namespace MILATOR.Wordvote.View
                 } // foreach
 
                 // Also make sure to update the powerpoint attachment
-                this.powerPointAttachment = ROI.PowerPointAttachment;
+                this.powerPointAttachment = item.PowerPointAttachment;
                 // The attachment field must be set before this call, because the label is
                 // refreshed from that field.
                 this.UpdateAttachment();
@@ -364,7 +364,7 @@ namespace MILATOR.Wordvote.View
             } // else
 
             // test the question
-            ROI.TestForErrors();
+            item.TestForErrors();
             // Both directions end here, so the error icon reflects the item after loading as well
             // as after saving.
             WordvoteApp.TheWindowManager.UpdateQuestionErrorIcon();
