@@ -31,19 +31,19 @@ namespace MILATOR.Wordvote.View
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Anything that is not a boolean, including null, shows the element.
-            bool flag = false;
+            bool isTrue = false;
             if (value is bool)
             {
-                flag = (bool)value;
+                isTrue = (bool)value;
             }
             else if (value is bool?)
             {
                 // A boxed nullable bool arrives as a plain bool or null, so this branch only adds
                 // a guard.
-                flag = ((bool?)value).Value;
+                isTrue = ((bool?)value).Value;
             }
 
-            return flag ? Visibility.Collapsed : Visibility.Visible;
+            return isTrue ? Visibility.Collapsed : Visibility.Visible;
         }
 
         /// <summary>

@@ -84,7 +84,7 @@ namespace MILATOR.Wordvote.View
                             var row = new DetailedRow();
 
                             row.Column1 = numberScaleRecord.ToString();
-                            row.Column2 = ((Player)numberScaleRecord.Player).FullName;
+                            row.Column2 = numberScaleRecord.Player.FullName;
                             DetailedData.Add(row);
                         }
                     }
