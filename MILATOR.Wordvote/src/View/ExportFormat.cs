@@ -171,11 +171,11 @@ namespace MILATOR.Wordvote.View
         /// </summary>
         protected bool Save(string filename, string contents)
         {
-            StreamWriter w = null;
+            StreamWriter writer = null;
             try
             {
-                w = new StreamWriter(filename);
-                w.Write(contents);
+                writer = new StreamWriter(filename);
+                writer.Write(contents);
                 return true;
             }
             catch (Exception)
@@ -184,23 +184,23 @@ namespace MILATOR.Wordvote.View
             }
             finally
             {
-                if (w != null)
-                    w.Close();
+                if (writer != null)
+                    writer.Close();
             }
         }
         protected void SaveCsv(string contents)
         {
-            SaveFileDialog d = null;
+            SaveFileDialog dialog = null;
             try
             {
                 // A cancelled dialog writes nothing; a file that cannot be written shows the error
                 // prompt, and any exception from the dialog is swallowed here.
-                d = new SaveFileDialog();
-                d.Filter = Properties.Resources.FilterCsvFiles + " (*.csv)|*.csv|" +
+                dialog = new SaveFileDialog();
+                dialog.Filter = Properties.Resources.FilterCsvFiles + " (*.csv)|*.csv|" +
                     Properties.Resources.FilterAllFiles + " (*.*)|*.*";
                 // FilterIndex is 1-based, so this preselects the CSV filter.
-                d.FilterIndex = 1;
-                if (d.ShowDialog() == DialogResult.OK && !Save(d.FileName, contents))
+                dialog.FilterIndex = 1;
+                if (dialog.ShowDialog() == DialogResult.OK && !Save(dialog.FileName, contents))
                     ErrorPrompt();
             }
             catch (Exception)
@@ -208,8 +208,8 @@ namespace MILATOR.Wordvote.View
             }
             finally
             {
-                if (d != null)
-                    d.Dispose();
+                if (dialog != null)
+                    dialog.Dispose();
             }
         }
 

@@ -412,15 +412,15 @@ namespace MILATOR.Wordvote.View
         /// <summary>
         /// Read the chosen worksheet into the rows
         /// </summary>
-        /// <param name="workbookIndex">
+        /// <param name="worksheetIndex">
         /// The worksheet chosen, -1 if the choice was cancelled
         /// </param>
         /// <param name="showProgress">
         /// Shows the progress page for the given number of rows and returns it
         /// </param>
-        private void ReadWorksheet(int workbookIndex, Func<int, dynamic> showProgress)
+        private void ReadWorksheet(int worksheetIndex, Func<int, dynamic> showProgress)
         {
-            if (workbookIndex == -1)
+            if (worksheetIndex == -1)
             {
                 this.DestroyExcelObjects();
                 this.ImportFailed();
@@ -428,7 +428,7 @@ namespace MILATOR.Wordvote.View
             }
 
             // load the file
-            var worksheet = (Worksheet)this.workbook.Sheets[workbookIndex + 1];
+            var worksheet = (Worksheet)this.workbook.Sheets[worksheetIndex + 1];
             var maxRow = worksheet.UsedRange.Rows.Count;
 
             var progressBarPage = showProgress(maxRow);
