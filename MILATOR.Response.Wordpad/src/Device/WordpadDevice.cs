@@ -160,33 +160,16 @@ namespace MILATOR.Response.Wordpad.Device
 
         public void OnOutPurge(Nullable<byte>[] removalMask)
         {
-            bool lockTaken = false;
-            object lk = null;
-            try
+            lock (outDataLock)
             {
                 // Each queue is purged under its own lock, one after the other, so the two purges
                 // are not atomic together.
-                Monitor.Enter(lk = outDataLock, ref lockTaken);
-
                 ApplyRemovalMask(ref outData, removalMask);
             }
-            finally
+
+            lock (bufferedOutDataLock)
             {
-                if (lockTaken) Monitor.Exit(lk);
-            }
-
-            lockTaken = false;
-            lk = null;
-            try
-            {
-                Monitor.Enter(lk = bufferedOutDataLock, ref lockTaken);
-
-
                 ApplyRemovalMask(ref bufferedOutData, removalMask);
-            }
-            finally
-            {
-                if (lockTaken) Monitor.Exit(lk);
             }
 
             // A full purge (null mask) also clears the overrun flag so buffered sending can
@@ -257,36 +240,20 @@ namespace MILATOR.Response.Wordpad.Device
 
             if (buffered)
             {
-                var lockTaken = false;
-                object lk = null;
-                try
+                lock (bufferedOutDataLock)
                 {
-                    Monitor.Enter(lk = bufferedOutDataLock, ref lockTaken);
-
                     // Wakes the write thread. It is set while the lock is held, so the writer sees
                     // the packet once it takes the lock.
                     this.outQueueActiveHandle.Set();
                     this.bufferedOutData.Enqueue(packet);
                 }
-                finally
-                {
-                    if (lockTaken) Monitor.Exit(lk);
-                }
             }
             else
             {
-                bool lockTaken = false;
-                object lk = null;
-                try
+                lock (outDataLock)
                 {
-                    Monitor.Enter(lk = outDataLock, ref lockTaken);
-
                     this.outQueueActiveHandle.Set();
                     this.outData.Enqueue(packet);
-                }
-                finally
-                {
-                    if (lockTaken) Monitor.Exit(lk);
                 }
             }
 
@@ -306,18 +273,10 @@ namespace MILATOR.Response.Wordpad.Device
             this.hookPosition = position;
             this.hookCode = code;
             this.hookWaitHandle.Reset();
-            var lockTaken = false;
-            object lk = null;
-            try
+            lock (outDataLock)
             {
-                Monitor.Enter(lk = outDataLock, ref lockTaken);
-
                 this.outQueueActiveHandle.Set();
                 this.outData.Enqueue(packet);
-            }
-            finally
-            {
-                if (lockTaken) Monitor.Exit(lk);
             }
 
             // Returns null if no reply whose byte at position equals code arrives within timeout
@@ -360,17 +319,9 @@ namespace MILATOR.Response.Wordpad.Device
                 }
             }
 
-            var lockTaken = false;
-            object lk = null;
-            try
+            lock (inDataLock)
             {
-                Monitor.Enter(lk = inDataLock, ref lockTaken);
-
                 this.inData.Enqueue(packet);
-            }
-            finally
-            {
-                if (lockTaken) Monitor.Exit(lk);
             }
 
             // Set after the packet is queued and the lock released, so the dispatch thread always
@@ -440,20 +391,12 @@ namespace MILATOR.Response.Wordpad.Device
         #region instream
         protected DataPacket DequeueIncomingPacket()
         {
-            bool lockTaken = false;
-            object lk = null;
-            try
+            lock (inDataLock)
             {
-                Monitor.Enter(lk = inDataLock, ref lockTaken);
-
                 if (inData.Count != 0)
                 {
                     return inData.Dequeue();
                 }
-            }
-            finally
-            {
-                if (lockTaken) Monitor.Exit(lk);
             }
 
             return null;
@@ -464,20 +407,12 @@ namespace MILATOR.Response.Wordpad.Device
 
         protected DataPacket DequeueOutgoingPacket()
         {
-            bool lockTaken = false;
-            object lk = null;
-            try
+            lock (outDataLock)
             {
-                Monitor.Enter(lk = outDataLock, ref lockTaken);
-
                 if (outData.Count != 0)
                 {
                     return outData.Dequeue();
                 }
-            }
-            finally
-            {
-                if (lockTaken) Monitor.Exit(lk);
             }
 
             return null;
@@ -490,20 +425,12 @@ namespace MILATOR.Response.Wordpad.Device
             {
                 return null;
             }
-            bool lockTaken = false;
-            object lk = null;
-            try
+            lock (bufferedOutDataLock)
             {
-                Monitor.Enter(lk = bufferedOutDataLock, ref lockTaken);
-
                 if (bufferedOutData.Count != 0)
                 {
                     return bufferedOutData.Dequeue();
                 }
-            }
-            finally
-            {
-                if (lockTaken) Monitor.Exit(lk);
             }
 
             return null;
