@@ -69,10 +69,10 @@ namespace MILATOR.Wordvote.Interface
 
         protected override void AddToRedrawPaintStream(PaintStream paintStream, WordpadPlayer player, WordpadInterface parentInterface)
         {
-            WordvoteGameNode wvNode = player.GameNode as WordvoteGameNode;
+            WordvoteGameNode gameNode = player.GameNode as WordvoteGameNode;
             
             // As on other quiz pages, the right button and its text appear only after submission.
-            if (!wvNode.HasSubmitted)
+            if (!gameNode.HasSubmitted)
             {
                 paintStream.AddChangeVisibility(specialButtons.RightButton, false, false);
                 paintStream.AddChangeVisibility(specialButtons.RightText, false, false);

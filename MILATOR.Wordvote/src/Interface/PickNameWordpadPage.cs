@@ -71,10 +71,10 @@ namespace MILATOR.Wordvote.Interface
 
         protected override void AddToRedrawPaintStream(PaintStream paintStream, WordpadPlayer player, WordpadInterface parentInterface)
         {
-            WordvoteGameNode gnode = player.GameNode as WordvoteGameNode;
+            WordvoteGameNode gameNode = player.GameNode as WordvoteGameNode;
             // With no choice list the player's own full name is shown and both cursors are hidden,
             // since there is nothing to scroll.
-            if (gnode.IdentityChoices == null)
+            if (gameNode.IdentityChoices == null)
             {
                 paintStream.AddChangeText(pickNameUnit.PickText, new WordpadString(player.FullName, ColourEnum.White, FontSizeEnum.Title, 160, 1, false));
                 paintStream.AddChangeVisibility(pickNameUnit.DownCursor, false, false);
@@ -84,16 +84,16 @@ namespace MILATOR.Wordvote.Interface
             {
                 // The bounds check keeps an index past the end from throwing; the previous text
                 // then stays on screen.
-                if (gnode.IdentityChoices.Length > gnode.IdentityIndex)
+                if (gameNode.IdentityChoices.Length > gameNode.IdentityIndex)
                 {
-                    Identity ident = gnode.IdentityChoices[gnode.IdentityIndex];
-                    paintStream.AddChangeText(pickNameUnit.PickText, new WordpadString(ident.DisplayName, ColourEnum.White, FontSizeEnum.Title, 160, 1, false));
+                    Identity identity = gameNode.IdentityChoices[gameNode.IdentityIndex];
+                    paintStream.AddChangeText(pickNameUnit.PickText, new WordpadString(identity.DisplayName, ColourEnum.White, FontSizeEnum.Title, 160, 1, false));
                 }
                 // Cursors are only ever hidden here, so the first entry hides Up and the last
                 // hides Down; with one choice both go.
-                if (gnode.IdentityIndex == 0)
+                if (gameNode.IdentityIndex == 0)
                     paintStream.AddChangeVisibility(pickNameUnit.UpCursor, false, false);
-                if (gnode.IdentityIndex + 1 >= gnode.IdentityChoices.Length)
+                if (gameNode.IdentityIndex + 1 >= gameNode.IdentityChoices.Length)
                     paintStream.AddChangeVisibility(pickNameUnit.DownCursor, false, false);
             }
 

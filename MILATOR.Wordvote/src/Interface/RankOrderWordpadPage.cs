@@ -139,10 +139,10 @@ namespace MILATOR.Wordvote.Interface
 
         protected override void AddToRedrawPaintStream(PaintStream paintStream, WordpadPlayer player, WordpadInterface parentInterface)
         {
-            WordvoteGameNode wvNode = player.GameNode as WordvoteGameNode;
+            WordvoteGameNode gameNode = player.GameNode as WordvoteGameNode;
             
             // Right button and text stay hidden until the player has submitted.
-            if (!wvNode.HasSubmitted)
+            if (!gameNode.HasSubmitted)
             {
                 //if submitted only the right text is there..
 
@@ -161,7 +161,7 @@ namespace MILATOR.Wordvote.Interface
             //reset the left text
             //update the map to show additional highlights
 
-            RankOrderItem roi = player.CurrentZone.Data as RankOrderItem;
+            RankOrderItem item = player.CurrentZone.Data as RankOrderItem;
             // The hint must be a non-empty list of ranked positions. Its count picks the next
             // RankSubmit label, so RankSubmit must have more entries than there are answers ranked
             // so far.
@@ -173,7 +173,7 @@ namespace MILATOR.Wordvote.Interface
                 throw new ArgumentException("hint was not of expected type");
             }
 
-            if (roi == null)
+            if (item == null)
             {
                 //shouldn't happen...
                 throw new InvalidOperationException();
@@ -189,7 +189,7 @@ namespace MILATOR.Wordvote.Interface
             paintStream.BeginListMap();
 
             int subitemIndex = 0;
-            foreach (ChoiceSubitem csi in roi.Subitems)
+            foreach (ChoiceSubitem subitem in item.Subitems)
             {
                 //index is position already chosen
                 int checkIndex = reverseMappedCorrectRankOrder == null ? subitemIndex : reverseMappedCorrectRankOrder[subitemIndex];
