@@ -80,12 +80,12 @@ namespace MILATOR.Wordvote.Interface
             // right special button and its text stay hidden.
             if (gameNode.HasSubmitted)
             {
-                var input = MILATOR.Wordvote.Application.WordvoteApp.TheFactory.TheGame.FindRecord(
+                var record = MILATOR.Wordvote.Application.WordvoteApp.TheFactory.TheGame.FindRecord(
                     player as WordVotePlayer, player.CurrentZone.Data as Item) as NumberScaleRecord;
 
-                if (input != null)
+                if (record != null)
                 {
-                    paintStream.AddGridPosition(input.ScaleValue, 0);
+                    paintStream.AddGridPosition(record.ScaleValue, 0);
                 }
             }
             else

@@ -25,20 +25,20 @@ namespace MILATOR.Wordvote.Interface
             PaintStream mainStream = Broadcasts[0];
             mainStream.DebugName = "waitingSquares";
             AddMainEntryCall(mainStream);
-            ResourceReference[] rrs = AddSprites(5);
+            ResourceReference[] sprites = AddSprites(5);
             const byte numSquares = 5;
-            for (byte sqc = 0; sqc < numSquares; sqc++)
+            for (byte square = 0; square < numSquares; square++)
             {
                 // Neighbours wrap around the ring of five squares, e.g. square 4 has next 0 and
                 // previous 3.
-                byte nextSq = (byte) ((sqc + 1)%numSquares);
-                byte prevSq = (byte) ((sqc + numSquares - 1)%numSquares);
-                ResourceReference to = rrs[sqc];
-                ResourceReference from = rrs[prevSq];
+                byte nextSq = (byte) ((square + 1)%numSquares);
+                byte prevSq = (byte) ((square + numSquares - 1)%numSquares);
+                ResourceReference to = sprites[square];
+                ResourceReference from = sprites[prevSq];
                 // Each sprite is placed one slot along from its own index (12 px apart starting at
                 // x 50), so sprite 4 sits at x 50.
                 mainStream.AddCreateRectangle(to, 50 + 12*nextSq, 70, 8, 8, ColourEnum.Blue, false);
-                PaintStream animStream = Broadcasts[sqc + 1];
+                PaintStream animStream = Broadcasts[square + 1];
                 animStream.AddChangeColour(from, ColourEnum.Blue);
                 animStream.AddChangeColour(to, ColourEnum.Yellow);
                 animStream.AddUpdate(from);
@@ -46,7 +46,7 @@ namespace MILATOR.Wordvote.Interface
                 // After two units the stream hands off to the next square's stream, which is how
                 // the highlight keeps cycling.
                 animStream.AddMotionWait(2, Broadcasts[nextSq + 1]);
-                animStream.DebugName = "waitingAnim" + sqc;
+                animStream.DebugName = "waitingAnim" + square;
             }
 
             // The main stream starts the cycle at the first animation stream, which is

@@ -83,16 +83,16 @@ namespace MILATOR.Wordvote.Logic
             {
                 if (!string.IsNullOrWhiteSpace(word))
                 {
-                    bool sense = true;
+                    bool keepWord = true;
                     foreach (string commonWord in commonWords)
                     {
                         if (IgnoreCase ? string.Compare(commonWord, word, StringComparison.CurrentCultureIgnoreCase) == 0 : string.Compare(commonWord, word, StringComparison.CurrentCulture) == 0)
                         {
-                            sense = false;
+                            keepWord = false;
                             break;
                         }
                     }
-                    if (sense)
+                    if (keepWord)
                     {
                         if (result != string.Empty)
                             result += " ";
