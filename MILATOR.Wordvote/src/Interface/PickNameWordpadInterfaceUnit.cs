@@ -57,14 +57,14 @@ namespace MILATOR.Wordvote.Interface
             (
                 UpCursor = Sprite(null),
                 75, 35,
-                ((Wp2Image)WordpadInterface.UpCursor).GetBitmap()
+                WordpadInterface.UpCursor.GetBitmap()
             );
 
             Broadcast.AddCreateBitmap
             (
                 DownCursor = Sprite(null),
                 75, 78,
-                ((Wp2Image)WordpadInterface.DownCursor).GetBitmap()
+                WordpadInterface.DownCursor.GetBitmap()
             );
 
             // The dull palette comes from the up-cursor image and the bright one from the
@@ -72,13 +72,13 @@ namespace MILATOR.Wordvote.Interface
             Broadcast.AddCreatePalette
             (
                 dullCursorPalette = Palette(null),
-                ((Wp2Image)WordpadInterface.UpCursor).GetPalette()
+                WordpadInterface.UpCursor.GetPalette()
             );
 
             Broadcast.AddCreatePalette
             (
                 brightCursorPalette = Palette(null),
-                ((Wp2Image)WordpadInterface.DownCursor).GetPalette()
+                WordpadInterface.DownCursor.GetPalette()
             );
 
             // Both cursors start with the dull palette.

@@ -51,10 +51,10 @@ namespace MILATOR.Wordvote.Interface {
 			CreateBroadcasts(1);
 
 			if (haveBoth) {
-				Broadcast.AddCreatePalette(dull, ((Wp2Image)WordpadInterface.BlueButton).GetPalette());
+				Broadcast.AddCreatePalette(dull, WordpadInterface.BlueButton.GetPalette());
 				Broadcast.AddCreatePalette(bright, WordpadInterface.BlueButton.GetAlternativePalette());
 
-				Broadcast.AddCreateBitmap(LeftButton, 1, 117, ((Wp2Image)WordpadInterface.BlueButton).GetBitmap());
+				Broadcast.AddCreateBitmap(LeftButton, 1, 117, WordpadInterface.BlueButton.GetBitmap());
 				Broadcast.AddDuplicate(LeftButton, RightButton, 10 + 141, 117, false, false);
 
 				//Highlight
