@@ -66,13 +66,13 @@ namespace MILATOR.Wordvote.Interface
 			NumberEntryWordpadInterfaceUnit numberEntry = (NumberEntryWordpadInterfaceUnit) FindPageIndependentUnit(typeof(NumberEntryWordpadInterfaceUnit));
 			// A count above zero means this player already has a record for the current item, so
 			// the page is drawn as already submitted.
-			Int32 records = WordvoteApp.TheFactory.TheGame.CountRecords(player, player.CurrentZone.Data as Item);
+			Int32 recordCount = WordvoteApp.TheFactory.TheGame.CountRecords(player, player.CurrentZone.Data as Item);
 
-			if (records > 0)
+			if (recordCount > 0)
 			{
 				// Show submitted number in readonly textbox
 				// Lock the textbox with only the numbers changed
-				paintStream.AddChangeText(		numberEntry.TextSubmit, new WordpadString(records.ToString(), ColourEnum.Green,FontSizeEnum.Normal, 160, 1, false));
+				paintStream.AddChangeText(		numberEntry.TextSubmit, new WordpadString(recordCount.ToString(), ColourEnum.Green,FontSizeEnum.Normal, 160, 1, false));
 			}
 			else
 			{

@@ -101,14 +101,14 @@ namespace MILATOR.Wordvote.Interface
 
             // The number of answers this pupil has already recorded for the current item drives
             // both the counter text and the button state.
-            var countRecords = WordvoteApp.TheFactory.TheGame.CountRecords(player as WordVotePlayer, player.CurrentZone.Data as Item);
+            var recordCount = WordvoteApp.TheFactory.TheGame.CountRecords(player as WordVotePlayer, player.CurrentZone.Data as Item);
 
-            paintStream.AddChangeText(textEntryUnit.TextSubmit, new WordpadString(countRecords.ToString(), ColourEnum.Palette2, FontSizeEnum.Medium, 160, 1, false));
-            if (countRecords > 0)
+            paintStream.AddChangeText(textEntryUnit.TextSubmit, new WordpadString(recordCount.ToString(), ColourEnum.Palette2, FontSizeEnum.Medium, 160, 1, false));
+            if (recordCount > 0)
             {
                 // The counter blinks only when the count exactly equals the limit, so a count
                 // above the limit does not blink.
-                if (countRecords == submissionLimit)
+                if (recordCount == submissionLimit)
                 {
                     paintStream.AddMotionStandardBlink(textEntryUnit.TextSubmit);
                 }
