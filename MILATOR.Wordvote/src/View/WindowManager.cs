@@ -89,10 +89,10 @@ namespace MILATOR.Wordvote.View
       }
       else if (type == PromptTypeEnum.IgnoreRepair)
       {
-        var ir = new IgnoreRepairWindow(titleText, bodyText);
-        ir.Topmost = true;
-        ir.ShowDialog();
-        return ir.PromptReturn;
+        var ignoreRepair = new IgnoreRepairWindow(titleText, bodyText);
+        ignoreRepair.Topmost = true;
+        ignoreRepair.ShowDialog();
+        return ignoreRepair.PromptReturn;
       }
       else
       {
