@@ -263,12 +263,12 @@ namespace MILATOR.Wordvote.View
     {
       QuizGroup quiz = WordvoteApp.TheFactory.TheQuiz;
 
-      int sel = this.QuestionTabs.SelectedIndex;
+      int selectedIndex = this.QuestionTabs.SelectedIndex;
       // Tab indices and quiz item indices are assumed to line up; the selector tab sits past the
       // end of the quiz list and so shows no error.
-      if (sel >= 0 && sel < quiz.Items.Count)
+      if (selectedIndex >= 0 && selectedIndex < quiz.Items.Count)
       {
-        Item item = quiz.Items[sel];
+        Item item = quiz.Items[selectedIndex];
         if (item != null && item.ErrorReport != null)
         {
           this.ErrorIcon.Visibility = Visibility.Visible;
