@@ -296,16 +296,16 @@ namespace MILATOR.Wordvote.View
             }
             else
             {
-                bool ids = WordvoteApp.TheRegister.HasIdentitiesWithId;
-                bool names = WordvoteApp.TheRegister.HasIdentitiesWithName;
+                bool hasIds = WordvoteApp.TheRegister.HasIdentitiesWithId;
+                bool hasNames = WordvoteApp.TheRegister.HasIdentitiesWithName;
 
                 this.mainPage.TextEntryButton.IsEnabled = true;
                 this.mainPage.AnonymousButton.IsEnabled = true;
 
                 // Pick-by-name and pick-by-id are only offered when the register holds identities
                 // with that field. Text entry and anonymous entry are always available.
-                this.mainPage.PickByNameButton.IsEnabled = names;
-                this.mainPage.PickByIdButton.IsEnabled = ids;
+                this.mainPage.PickByNameButton.IsEnabled = hasNames;
+                this.mainPage.PickByIdButton.IsEnabled = hasIds;
 
                 // 27/03/15: ONLY enable the button if we have at least [1] name loaded
                 this.ClearButton.IsEnabled = WordvoteApp.TheRegister.Players.Count > 0 || WordvoteApp.TheRegister.Identities.Count > 0;
