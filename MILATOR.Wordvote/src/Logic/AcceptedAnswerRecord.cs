@@ -82,11 +82,11 @@ namespace MILATOR.Wordvote.Logic
                 return false;
             }
 
-            var rec = previousRecord as AcceptedAnswerRecord;
+            var previous = previousRecord as AcceptedAnswerRecord;
 
             // Reference equality: an answer replaces an earlier one only for the same player and
             // the same item.
-            return rec.Player == this.Player && rec.SourceItem == this.SourceItem;
+            return previous.Player == this.Player && previous.SourceItem == this.SourceItem;
         }
 
         /// <summary>

@@ -116,8 +116,8 @@ namespace MILATOR.Wordvote.Logic
             // setting SelectedSubItems.
             for (int i = 0; i < 100; ++i)
             {
-                string goToResult = xml.GoToElement(null, XmlName);
-                if (goToResult == null)
+                string element = xml.GoToElement(null, XmlName);
+                if (element == null)
                 {
                     // End of expected content.
                     if (selectedSubItems.Count > SourceItem.Subitems.Count)
@@ -135,16 +135,16 @@ namespace MILATOR.Wordvote.Logic
                     return;
                 }
 
-                string data = xml.ReadElementContentAsString();
+                string value = xml.ReadElementContentAsString();
 
-                if (ParseCommonElements (WordvoteApp.TheRegister, WordvoteApp.TheFactory.TheQuiz, goToResult, data))
+                if (ParseCommonElements (WordvoteApp.TheRegister, WordvoteApp.TheFactory.TheQuiz, element, value))
                 {
                     continue;
                 }
-                else if (goToResult == Xml.ChoiceElement)
+                else if (element == Xml.ChoiceElement)
                 {
                     // A non-numeric value throws FormatException rather than XmlException.
-                    int choice = int.Parse(data);
+                    int choice = int.Parse(value);
                     if (choice < 1)
                     {
                         throw new XmlException("invalid data");
@@ -160,7 +160,7 @@ namespace MILATOR.Wordvote.Logic
                 }
                 else
                 {
-                    throw new XmlException("unexpected element: <" + goToResult + ">");
+                    throw new XmlException("unexpected element: <" + element + ">");
                 }
             }
         }

@@ -67,28 +67,28 @@ namespace MILATOR.Wordvote.Logic
             // At most 100 child elements are read before giving up with "cannot find element".
             for (int i = 0; i < 100; ++i)
             {
-                string goToResult = xml.GoToElement(null, XmlName);
-                if (goToResult == null)
+                string element = xml.GoToElement(null, XmlName);
+                if (element == null)
                 {
                     // End of expected content.
                     return;
                 }
 
-                string data = xml.ReadElementContentAsString();
+                string value = xml.ReadElementContentAsString();
 
-                if (ParseCommonElements(WordvoteApp.TheRegister, WordvoteApp.TheFactory.TheQuiz, goToResult, data))
+                if (ParseCommonElements(WordvoteApp.TheRegister, WordvoteApp.TheFactory.TheQuiz, element, value))
                 {
                     continue;
                 }
-                else if (goToResult == Xml.ContentElement)
+                else if (element == Xml.ContentElement)
                 {
                     // If several content elements appear, the last one wins; with none,
                     // TextSubmission stays null.
-                    TextSubmission = data;
+                    TextSubmission = value;
                 }
                 else
                 {
-                    throw new XmlException("unexpected element: <" + goToResult + ">");
+                    throw new XmlException("unexpected element: <" + element + ">");
                 }
             }
 

@@ -45,8 +45,8 @@ namespace MILATOR.Wordvote.Logic
                         // GetMethod returns null when ValueType has no public static
                         // Parse(string), so Invoke then fails; a failing Parse surfaces wrapped in
                         // a TargetInvocationException.
-                        MethodInfo mi = ValueType.GetMethod("Parse", new Type[] { typeof(string) });
-                        this.value = mi.Invoke(null, new object[] { value });
+                        MethodInfo parseMethod = ValueType.GetMethod("Parse", new Type[] { typeof(string) });
+                        this.value = parseMethod.Invoke(null, new object[] { value });
                     }
                     else
                         throw new ArgumentException("set type must be the same as ValueType or it must be parsable string");

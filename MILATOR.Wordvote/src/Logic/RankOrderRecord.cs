@@ -60,18 +60,18 @@ namespace MILATOR.Wordvote.Logic
 
 		override public string ToString()
 		{
-			string s = string.Empty;
+			string text = string.Empty;
 			string[] labels = SourceItem.ChoiceSubitemLabels;
 
 			for (int i = 0; i < RankedSubitems.Length; ++i)
 			{
 				if (i != 0)
-					s += ", ";
+					text += ", ";
 
-				s += labels[RankedSubitems[i]];
+				text += labels[RankedSubitems[i]];
 			}
 
-			return s;
+			return text;
 		}
 
 		protected override void WriteContent(XmlTextWriter xml)

@@ -422,14 +422,14 @@ namespace MILATOR.Wordvote.Logic
             // again here, in the invariant culture on both sides, so a file opens on any computer.
             DateStarted = System.DateTime.Parse(date + " " + time, System.Globalization.CultureInfo.InvariantCulture);
 
-            Record[] records = new Record[AllowedRecordTypes.Length];
+            Record[] templates = new Record[AllowedRecordTypes.Length];
 
             int i = 0;
             // One instance of each allowed type is made just to read its XmlType. Each matching
             // element then gets a fresh instance of that type, so the placeholder instances are
             // never added as records.
             foreach (System.Type type in AllowedRecordTypes) // Create dummys of allowed records
-                records[i++] = (Record)System.Activator.CreateInstance(type);
+                templates[i++] = (Record)System.Activator.CreateInstance(type);
 
             // Returns when the reader runs out of elements below the records element. The large
             // bound only guards against a reader that never ends.
@@ -443,10 +443,10 @@ namespace MILATOR.Wordvote.Logic
                     {
                         string elementType = xml.GetAttribute(PropertiesX.TypeAttribute);
 
-                        foreach (Record record in records)
-                            if (record.XmlType == elementType)
+                        foreach (Record template in templates)
+                            if (template.XmlType == elementType)
                             {
-                                Record newRecord = (Record)System.Activator.CreateInstance(record.GetType());
+                                Record newRecord = (Record)System.Activator.CreateInstance(template.GetType());
                                 newRecord.Read(xml);
                                 // Loaded records go through AddRecord, so scores, per-item and
                                 // per-player counts, StartedItems and progress are rebuilt exactly

@@ -290,8 +290,8 @@ namespace MILATOR.Wordvote.Logic.Registers
 		{
 			searchText = searchText.Trim();
 			searchText = searchText.ToLower();
-			string[] needle;
-			needle = searchText.Split(' ');
+			string[] needles;
+			needles = searchText.Split(' ');
 			string forename;
 			string surname;
 			foreach (Identity identity in Identities)
@@ -314,7 +314,7 @@ namespace MILATOR.Wordvote.Logic.Registers
 					surname = identity.Surname.ToLower();
 				}
 				identity.SearchScore = 0;
-				foreach (string needleItem in needle)
+				foreach (string needleItem in needles)
 				{
 					if (!String.IsNullOrWhiteSpace(needleItem))
 					{
