@@ -53,8 +53,7 @@ namespace MILATOR.Wordvote.Logic
             {
                 if (selectedSubItems[i])
                 {
-                    var choice = Subitems[i] as ChoiceSubitem;
-                    mark += choice.Marks;
+                    mark += (Subitems[i] as ChoiceSubitem).Marks;
                 }
             }
             return mark;

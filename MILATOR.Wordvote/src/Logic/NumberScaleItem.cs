@@ -191,8 +191,7 @@ namespace MILATOR.Wordvote.Logic
 				return "0";
 			}
 			// Only the first record is considered, and it is assumed to be a NumberScaleRecord.
-			NumberScaleRecord numberScaleRecord = records[0] as NumberScaleRecord;
-			if (numberScaleRecord.ScaleValue != answerIndex)
+			if ((records[0] as NumberScaleRecord).ScaleValue != answerIndex)
 			{
 				return "0";
 			}

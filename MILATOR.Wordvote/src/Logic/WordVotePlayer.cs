@@ -76,9 +76,7 @@ namespace MILATOR.Wordvote.Logic
 
       // Written as "wp2:" plus the address; Read expects exactly one colon and parses the part
       // after it as an unsigned integer.
-      string macAddress = "wp2:" + WordpadDeviceNode.MacAddress.ToString();
-
-      xml.WriteElementString(Properties.Xml.MacAddressElement, macAddress);
+      xml.WriteElementString(Properties.Xml.MacAddressElement, "wp2:" + WordpadDeviceNode.MacAddress.ToString());
       xml.WriteEndElement();
     }
 
@@ -133,8 +131,7 @@ namespace MILATOR.Wordvote.Logic
             throw new System.Xml.XmlException("invalid mac address format");
 
           // A non-numeric address throws from uint.Parse, not an XmlException.
-          DeviceNode node = new WordpadDeviceNode(uint.Parse(split[1]), 0);
-          AttachDeviceNode(node);
+          AttachDeviceNode(new WordpadDeviceNode(uint.Parse(split[1]), 0));
         }
         else
         {

@@ -323,8 +323,7 @@ namespace MILATOR.Wordvote.Logic.Registers
 					}
 				}
 			}
-			List<Identity> results = Identities.FindAll(delegate(Identity i) { return i.SearchScore != 0; });
-			Identity[] sortedResults = results.ToArray();
+			Identity[] sortedResults = Identities.FindAll(delegate(Identity i) { return i.SearchScore != 0; }).ToArray();
 			// Sorted by descending score; Array.Sort is not stable, so equal scores may come back
 			// in any order.
 			Array.Sort(sortedResults, delegate(Identity user1, Identity user2) { return user2.SearchScore.CompareTo(user1.SearchScore); });
