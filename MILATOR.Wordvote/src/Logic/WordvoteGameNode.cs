@@ -36,7 +36,7 @@ namespace MILATOR.Wordvote.Logic
 				{
 					// This is a reference comparison. Picking the identity this player already
 					// holds again gives true without copying the fields a second time.
-					if((object)identity.TakenBy==(object)Player)
+					if(identity.TakenBy==Player)
 						return true;
 					
 					return false;
