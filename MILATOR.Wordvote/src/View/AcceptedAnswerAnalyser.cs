@@ -86,10 +86,10 @@ namespace MILATOR.Wordvote.View
         {
           foreach ( Record record in records )
           {
-            AcceptedAnswerRecord selectionRecord = record as AcceptedAnswerRecord;
-            if ( selectionRecord != null && selectionRecord.SourceItem == this.LinkedItem )
+            AcceptedAnswerRecord answerRecord = record as AcceptedAnswerRecord;
+            if ( answerRecord != null && answerRecord.SourceItem == this.LinkedItem )
             {
-              int? markIndex = item.GetMarkIndex( selectionRecord.TextSubmission );
+              int? markIndex = item.GetMarkIndex( answerRecord.TextSubmission );
               // A null mark index falls into that final row at index Subitems.Count; with 3
               // accepted answers, unmatched text counts in row 3.
               this.SummaryData[ markIndex != null ? (int)markIndex : item.Subitems.Count ].Value += 1;
