@@ -26,12 +26,11 @@ namespace MILATOR.Wordvote.View
 
             Loaded += (sender, e) => OnLoaded();
 
-            var uiCulture = System.Threading.Thread.CurrentThread.CurrentUICulture;
             // Only English turns on word-ending and stop-word matching; for any other UI language
             // both boxes are forced off and disabled, so the item always stores false for them.
-            bool isEn = uiCulture.TwoLetterISOLanguageName == "en"; // English only, else force off and disable
+            bool isEnglish = System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName == "en"; // English only, else force off and disable
 
-            if (!isEn)
+            if (!isEnglish)
             {
                 this.WordEndingsCheck.IsEnabled = false;
                 this.WordEndingsCheck.IsChecked = false;
@@ -222,7 +221,7 @@ namespace MILATOR.Wordvote.View
                 LinkedItem = new AcceptedAnswerItem();
             }
 
-            var aaItem = (AcceptedAnswerItem)LinkedItem;
+            var item = (AcceptedAnswerItem)LinkedItem;
 
             if (retreiveFromUserInterface == true)
             {
@@ -251,18 +250,18 @@ namespace MILATOR.Wordvote.View
                     MarksH.Value
                 };
 
-                aaItem.Question = QuestionTextBox.Text;
+                item.Question = QuestionTextBox.Text;
 
                 // IsChecked.Value throws if a box is in the indeterminate state; these boxes are
                 // never set to three-state here.
-                aaItem.IgnoreEndings = WordEndingsCheck.IsChecked.Value;
-                aaItem.IgnoreCase = CaseCheck.IsChecked.Value;
-                aaItem.IgnorePunctuation = PunctuationCheck.IsChecked.Value;
-                aaItem.IgnoreStopWords = StopWordsCheck.IsChecked.Value;
+                item.IgnoreEndings = WordEndingsCheck.IsChecked.Value;
+                item.IgnoreCase = CaseCheck.IsChecked.Value;
+                item.IgnorePunctuation = PunctuationCheck.IsChecked.Value;
+                item.IgnoreStopWords = StopWordsCheck.IsChecked.Value;
 
                 // Rebuilt from scratch each time, so answer order follows the rows A to H, with
                 // blank rows dropped.
-                aaItem.Subitems.Clear();
+                item.Subitems.Clear();
 
                 for (int i = 0; i < labels.Length; i++)
                 {
@@ -273,11 +272,11 @@ namespace MILATOR.Wordvote.View
                     // blank, C give two subitems and later rows move up on reload.
                     if (!string.IsNullOrWhiteSpace(label))
                     {
-                        aaItem.Subitems.Add(new ChoiceSubitem(label, marks));
+                        item.Subitems.Add(new ChoiceSubitem(label, marks));
                     }
                 }
 
-                aaItem.PowerPointAttachment = powerPointAttachment;
+                item.PowerPointAttachment = powerPointAttachment;
             }
             else
             {
@@ -305,12 +304,12 @@ namespace MILATOR.Wordvote.View
                     MarksH
                 };
 
-                QuestionTextBox.Text = aaItem.Question;
+                QuestionTextBox.Text = item.Question;
 
-                WordEndingsCheck.IsChecked = aaItem.IgnoreEndings;
-                CaseCheck.IsChecked = aaItem.IgnoreCase;
-                PunctuationCheck.IsChecked = aaItem.IgnorePunctuation;
-                StopWordsCheck.IsChecked = aaItem.IgnoreStopWords;
+                WordEndingsCheck.IsChecked = item.IgnoreEndings;
+                CaseCheck.IsChecked = item.IgnoreCase;
+                PunctuationCheck.IsChecked = item.IgnorePunctuation;
+                StopWordsCheck.IsChecked = item.IgnoreStopWords;
 
                 int k = 0;
 
@@ -329,14 +328,14 @@ namespace MILATOR.Wordvote.View
                     }
                 }
 
-                powerPointAttachment = aaItem.PowerPointAttachment;
+                powerPointAttachment = item.PowerPointAttachment;
 
                 // Refreshes the attachment label from the field just taken from the item.
                 UpdateAttachment();
 
             }
 
-            aaItem.TestForErrors();
+            item.TestForErrors();
             WordvoteApp.TheWindowManager.UpdateQuestionErrorIcon();
         }
 
