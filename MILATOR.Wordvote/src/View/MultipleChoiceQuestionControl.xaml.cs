@@ -121,23 +121,23 @@ namespace MILATOR.Wordvote.View {
 		/// Hides every letter and colon label, so only the answer boxes and mark spinners show.
 		/// </summary>
 		void UpdateAbcd() {
-			Visibility v = Visibility.Collapsed;
-			LetterA.Visibility = v;
-			LetterB.Visibility = v;
-			LetterC.Visibility = v;
-			LetterD.Visibility = v;
-			LetterE.Visibility = v;
-			LetterF.Visibility = v;
-			LetterG.Visibility = v;
-			LetterH.Visibility = v;
-			ColonA.Visibility = v;
-			ColonB.Visibility = v;
-			ColonC.Visibility = v;
-			ColonD.Visibility = v;
-			ColonE.Visibility = v;
-			ColonF.Visibility = v;
-			ColonG.Visibility = v;
-			ColonH.Visibility = v;
+			Visibility collapsed = Visibility.Collapsed;
+			LetterA.Visibility = collapsed;
+			LetterB.Visibility = collapsed;
+			LetterC.Visibility = collapsed;
+			LetterD.Visibility = collapsed;
+			LetterE.Visibility = collapsed;
+			LetterF.Visibility = collapsed;
+			LetterG.Visibility = collapsed;
+			LetterH.Visibility = collapsed;
+			ColonA.Visibility = collapsed;
+			ColonB.Visibility = collapsed;
+			ColonC.Visibility = collapsed;
+			ColonD.Visibility = collapsed;
+			ColonE.Visibility = collapsed;
+			ColonF.Visibility = collapsed;
+			ColonG.Visibility = collapsed;
+			ColonH.Visibility = collapsed;
 		}
 
 		public override TextBlock PowerPointLabel { 

@@ -50,26 +50,26 @@ namespace MILATOR.Wordvote.View
         {
             if (LinkedItem == null)
                 LinkedItem = new OpenEndedItem() { IsNumeric = true };
-            OpenEndedItem oei = (OpenEndedItem)LinkedItem;
+            OpenEndedItem item = (OpenEndedItem)LinkedItem;
             if (retreiveFromUserInterface)
             {
-                oei.SubmissionLimit = SubmissionLimit.Value;
-                oei.CharacterLimit = CharacterLimit.Value;
-                oei.Question = QuestionTextBox.Text;
-                oei.PowerPointAttachment = powerPointAttachment;
+                item.SubmissionLimit = SubmissionLimit.Value;
+                item.CharacterLimit = CharacterLimit.Value;
+                item.Question = QuestionTextBox.Text;
+                item.PowerPointAttachment = powerPointAttachment;
             }
             else
             {
                 // Writing values into the controls can raise their change events, which set
                 // IsChanged, so the next focus loss writes them back.
-                SubmissionLimit.Value = oei.SubmissionLimit;
-                CharacterLimit.Value = oei.CharacterLimit;
-                QuestionTextBox.Text = oei.Question;
-                powerPointAttachment = oei.PowerPointAttachment;
+                SubmissionLimit.Value = item.SubmissionLimit;
+                CharacterLimit.Value = item.CharacterLimit;
+                QuestionTextBox.Text = item.Question;
+                powerPointAttachment = item.PowerPointAttachment;
                 UpdateAttachment();
             }
             // Validation runs on both paths, so the error icon reflects the item's current data.
-            oei.TestForErrors();
+            item.TestForErrors();
             WordvoteApp.TheWindowManager.UpdateQuestionErrorIcon();
         }
     }
