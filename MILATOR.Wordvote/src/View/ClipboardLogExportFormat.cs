@@ -21,8 +21,7 @@ namespace MILATOR.Wordvote.View
         {
             try
             {
-                string output = GetLogOutput(item, "\t");
-                System.Windows.Clipboard.SetText(output);
+                System.Windows.Clipboard.SetText(GetLogOutput(item, "\t"));
             }
             catch (Exception)
             {

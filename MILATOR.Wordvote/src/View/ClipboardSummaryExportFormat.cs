@@ -22,8 +22,7 @@ namespace MILATOR.Wordvote.View
             try
             {
                 // Tabs make each field land in its own column when pasted into a spreadsheet.
-                string output = GetSummaryOutput(item, "\t");
-                Clipboard.SetText(output); 
+                Clipboard.SetText(GetSummaryOutput(item, "\t")); 
             }
             catch(Exception)
             {

@@ -20,8 +20,7 @@ namespace MILATOR.Wordvote.View
             try
             {               
                 // The question index is ignored; the log covers the whole item.
-                string log = GetLogOutput(item, ",");
-                SaveCsv(log);
+                SaveCsv(GetLogOutput(item, ","));
             }
             catch (Exception)
             {

@@ -324,8 +324,7 @@ namespace MILATOR.Wordvote.View {
             // A single-space text cell is written in the border column.
             SetCell(4, 5 + itemCount, "' ", true, ExportStylesEnum.Panel, false, null);
             SetCell(5, 1, MILATOR.Wordvote.Properties.Resources.ExportDate, true, ExportStylesEnum.Panel, true, null);
-            System.DateTime dateStarted = MILATOR.Wordvote.Application.WordvoteApp.TheFactory.TheGame.DateStarted;
-            SetCell(5, 2, dateStarted.ToShortTimeString() + " " + MILATOR.Wordvote.Application.WordvoteApp.TheFactory.TheGame.DateStarted.ToShortDateString(), true, ExportStylesEnum.Data, false, null);
+            SetCell(5, 2, MILATOR.Wordvote.Application.WordvoteApp.TheFactory.TheGame.DateStarted.ToShortTimeString() + " " + MILATOR.Wordvote.Application.WordvoteApp.TheFactory.TheGame.DateStarted.ToShortDateString(), true, ExportStylesEnum.Data, false, null);
             SetCell(5, 3, null, true, ExportStylesEnum.Panel, false, null);
             SetCell(5, 4, MILATOR.Wordvote.Properties.Resources.ExportSlide, true, ExportStylesEnum.Panel, true, null);
             for (int index = 0; index < itemCount; index++) {

@@ -88,8 +88,7 @@ namespace MILATOR.Wordvote.View
             QuizGroup quiz = WordvoteApp.TheFactory.TheQuiz;
             for (int itemIndex = 0; itemIndex < quiz.Items.Count; itemIndex++)
             {
-                Item thisItem = quiz.Items[itemIndex];
-                item = (itemIndex + 1).ToString() + " - " + thisItem.Question;
+                item = (itemIndex + 1).ToString() + " - " + quiz.Items[itemIndex].Question;
                 Questions.Items.Add(item);
             }
             Questions.SelectedIndex = 0;
