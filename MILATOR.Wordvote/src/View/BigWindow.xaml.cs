@@ -106,8 +106,7 @@ namespace MILATOR.Wordvote.View
 
             Loaded += delegate(object sender, RoutedEventArgs e)
             {
-                var helper = new WindowInteropHelper(this);
-                win32Handle = helper.Handle;
+                win32Handle = new WindowInteropHelper(this).Handle;
             };
 
             // These registrations let the device manager, game and application call back into this
@@ -140,7 +139,7 @@ namespace MILATOR.Wordvote.View
         }
 
         #endregion Private methods
-        #region IGameEventListener Members
+        #region IWordvoteView Members
 
         /// <summary>
         /// The main window stays hidden for the whole vote and comes back, focused, when the vote
@@ -157,7 +156,7 @@ namespace MILATOR.Wordvote.View
             Activate();
         }
         #endregion
-        #region IGameEventListener Members
+        #region IWordvoteView Members
         public void OnGameEventProgress(int startedItems, int completedItems)
         {
         }
