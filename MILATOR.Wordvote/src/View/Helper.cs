@@ -74,8 +74,8 @@ namespace MILATOR.Wordvote.View
 		{
 			// Round-trips the element through XAML text to build a separate object tree; only what
 			// XamlWriter.Save writes out is carried over.
-			string s = XamlWriter.Save(elementToClone);
-			StringReader stringReader = new StringReader(s);
+			string xaml = XamlWriter.Save(elementToClone);
+			StringReader stringReader = new StringReader(xaml);
 			XmlReader xmlReader = new XmlTextReader(stringReader);
 			return XamlReader.Load(xmlReader);
 		}

@@ -68,8 +68,8 @@ namespace MILATOR.Wordvote.View
         {
             get
             {
-                bool there = Clipboard.ContainsText(TextDataFormat.Text) || Clipboard.ContainsText(TextDataFormat.UnicodeText);
-                if (!there)
+                bool hasText = Clipboard.ContainsText(TextDataFormat.Text) || Clipboard.ContainsText(TextDataFormat.UnicodeText);
+                if (!hasText)
                 {
                     return false;
                 }
@@ -235,8 +235,7 @@ namespace MILATOR.Wordvote.View
 
             dialog.Filter = Resources.FilterSpreadsheetAndTextFiles + @" |*.xls;*.xlsx;*.csv;*.txt|" + Resources.FilterSpreadsheetFiles + @" (*.xls)|*.xls;*.xlsx|" + Resources.FilterCsvFiles + @" (*.csv)|*.csv|" + Resources.FilterTextFiles + @" (*.txt)|*.txt|" + Resources.FilterAllFiles + @" (*.*)|*.*";
             dialog.FilterIndex = 1;
-            var result = dialog.ShowDialog(WordvoteApp.TheWindowManager.Big);
-            if (result != DialogResult.OK)
+            if (dialog.ShowDialog(WordvoteApp.TheWindowManager.Big) != DialogResult.OK)
             {
                 this.InvokeReturn(false);
                 return;
