@@ -760,8 +760,8 @@ namespace MILATOR.Wordvote.Logic
                 return;
             }
             // This and the later casts assume the player's game node is a WordvoteGameNode. Any
-            // other node type would leave game null.
-            WordvoteGameNode game = player.GameNode as WordvoteGameNode; // Type is defined by caller, keep static type
+            // other node type would leave gameNode null.
+            WordvoteGameNode gameNode = player.GameNode as WordvoteGameNode; // Type is defined by caller, keep static type
 
             if (player.CurrentZone.IsLobby)
             {
@@ -771,12 +771,12 @@ namespace MILATOR.Wordvote.Logic
                         if (fieldIndex == 0)
                         {
                             player.Forename = textContent;
-                            game.NameEntered = true;
+                            gameNode.NameEntered = true;
                         }
                         if (fieldIndex == 1)
                         {
                             player.Surname = textContent;
-                            game.NameEntered = true;
+                            gameNode.NameEntered = true;
                             // The surname is taken as the last name field, so it returns without
                             // falling through. A forename alone only breaks out of the switch,
                             // which leaves the method without a further update.
@@ -785,33 +785,33 @@ namespace MILATOR.Wordvote.Logic
                         break;
 
                     case NameEntryEnum.PickByName: // Send the text to the identity delegate
-                        game.IdentityIndex = 0;
-                        game.IdentityChoices = WordvoteApp.TheRegister.SearchForIdentitiesByName(textContent); // Causes delegate to search name storage register
+                        gameNode.IdentityIndex = 0;
+                        gameNode.IdentityChoices = WordvoteApp.TheRegister.SearchForIdentitiesByName(textContent); // Causes delegate to search name storage register
                         // With no identity matches the submission is withdrawn so the player can
                         // search again. With matches, the player moves on to pick from the list.
-                        if (game.IdentityChoices == null || game.IdentityChoices.Length == 0)
+                        if (gameNode.IdentityChoices == null || gameNode.IdentityChoices.Length == 0)
                         {
-                            game.HasSubmitted = false;   // Unsubmit, there are no options
+                            gameNode.HasSubmitted = false;   // Unsubmit, there are no options
                             InvokePlayerEventUpdate(player);
                         }
                         else
                         {
-                            game.HasSubmitted = true;
+                            gameNode.HasSubmitted = true;
                             OnWordpadCommandNext(player);
                         }
                         return;
 
                     case NameEntryEnum.PickById: // Send the text to the identity delegate
-                        game.IdentityIndex = 0;
-                        game.IdentityChoices = WordvoteApp.TheRegister.SearchForIdentitiesById(textContent); // Causes delegate to search ID storage register
-                        if (game.IdentityChoices == null || game.IdentityChoices.Length == 0) // Ditto
+                        gameNode.IdentityIndex = 0;
+                        gameNode.IdentityChoices = WordvoteApp.TheRegister.SearchForIdentitiesById(textContent); // Causes delegate to search ID storage register
+                        if (gameNode.IdentityChoices == null || gameNode.IdentityChoices.Length == 0) // Ditto
                         {
-                            game.HasSubmitted = false;   // Unsubmit, there are no options
+                            gameNode.HasSubmitted = false;   // Unsubmit, there are no options
                             InvokePlayerEventUpdate(player);
                         }
                         else
                         {
-                            game.HasSubmitted = true;
+                            gameNode.HasSubmitted = true;
                             OnWordpadCommandNext(player);
                         }
                         return;
@@ -826,7 +826,7 @@ namespace MILATOR.Wordvote.Logic
                 OpenEndedItem openEnded = player.CurrentZone.Data as OpenEndedItem;
                 if (openEnded != null)
                 {
-                    game.HasSubmitted = true;
+                    gameNode.HasSubmitted = true;
                     AddRecord(new OpenEndedRecord(player, openEnded, textContent, delayTime));
 
                     Record[] records = FindRecords(player, openEnded);
@@ -847,7 +847,7 @@ namespace MILATOR.Wordvote.Logic
                     AcceptedAnswerItem accepted = player.CurrentZone.Data as AcceptedAnswerItem;
                     if (accepted != null)
                     {
-                        game.HasSubmitted = true;
+                        gameNode.HasSubmitted = true;
                         // Accepted answers are trimmed before they are stored, so stray spaces at
                         // either end do not affect matching.
                         AddRecord(new AcceptedAnswerRecord(player, accepted, textContent.Trim(), delayTime));
@@ -867,7 +867,7 @@ namespace MILATOR.Wordvote.Logic
         /// selection, otherwise the item index of the item checked.</param>
         public void OnPlayerCommandSubmitChoices(WordVotePlayer player, bool[] choices, int selected)
         {
-            WordvoteGameNode game = player.GameNode as WordvoteGameNode; // Type is defined by caller, keep static type
+            WordvoteGameNode gameNode = player.GameNode as WordvoteGameNode; // Type is defined by caller, keep static type
 
             int delayTime = 0;
 
@@ -881,10 +881,10 @@ namespace MILATOR.Wordvote.Logic
                 }
                 // A multiple-choice answer counts only when exactly the allowed number of boxes is
                 // checked. Fewer or more leaves it unsubmitted and the player stays on the item.
-                game.HasSubmitted =
+                gameNode.HasSubmitted =
                     (numChecked == multiple.ChoicesAllowed);
 
-                if (game.HasSubmitted)
+                if (gameNode.HasSubmitted)
                 {
                     AddRecord(new MultipleChoiceRecord(player, multiple, choices, delayTime));
                     OnWordpadCommandNext(player);
@@ -906,43 +906,43 @@ namespace MILATOR.Wordvote.Logic
             {
                 // The ranking list starts again when there is none yet, or when a full set is left
                 // over from before.
-                if (game.RankedSubitems == null || (game.RankedSubitems.Count == rankOrder.Subitems.Count)) // (Re)set ?
-                    game.RankedSubitems = new List<int>();
+                if (gameNode.RankedSubitems == null || (gameNode.RankedSubitems.Count == rankOrder.Subitems.Count)) // (Re)set ?
+                    gameNode.RankedSubitems = new List<int>();
 
                 // No selection (-1) only draws the list again as it stands, the whole page while
                 // nothing is ranked yet.
-                if (selected < 0 || game.RankedSubitems.Contains(selected)) // Should only occur if bad data is passed from wordpad menu listing
+                if (selected < 0 || gameNode.RankedSubitems.Contains(selected)) // Should only occur if bad data is passed from wordpad menu listing
                 {
-                    InvokePlayerEventUpdate(player, game.RankedSubitems.Count > 0 ? game.RankedSubitems : null);
+                    InvokePlayerEventUpdate(player, gameNode.RankedSubitems.Count > 0 ? gameNode.RankedSubitems : null);
                 }
                 else
                 {
-                    game.RankedSubitems.Add(selected);
+                    gameNode.RankedSubitems.Add(selected);
 
                     // Once only one subitem is left unranked, it is appended automatically. For
                     // example, with 4 subitems, picking 3 completes the order.
-                    if (game.RankedSubitems.Count + 1 == rankOrder.Subitems.Count) // Only one subitem left, rank it automatically
+                    if (gameNode.RankedSubitems.Count + 1 == rankOrder.Subitems.Count) // Only one subitem left, rank it automatically
                     {
                         for (int i = 0; i < rankOrder.Subitems.Count; i++)
                         {
-                            if (!game.RankedSubitems.Contains(i))
+                            if (!gameNode.RankedSubitems.Contains(i))
                             {
-                                game.RankedSubitems.Add(i);
+                                gameNode.RankedSubitems.Add(i);
                                 break;
                             }
                         }
                     }
 
-                    if (game.RankedSubitems.Count == rankOrder.Subitems.Count)
+                    if (gameNode.RankedSubitems.Count == rankOrder.Subitems.Count)
                     {
-                        game.HasSubmitted = true;
-                        AddRecord(new RankOrderRecord(player, rankOrder, game.RankedSubitems.ToArray(), delayTime));
-                        game.RankedSubitems = null;
+                        gameNode.HasSubmitted = true;
+                        AddRecord(new RankOrderRecord(player, rankOrder, gameNode.RankedSubitems.ToArray(), delayTime));
+                        gameNode.RankedSubitems = null;
 
                         OnWordpadCommandNext(player);
                     }
                     else
-                        InvokePlayerEventUpdate(player, game.RankedSubitems);
+                        InvokePlayerEventUpdate(player, gameNode.RankedSubitems);
                 }
             }
         }
@@ -955,7 +955,7 @@ namespace MILATOR.Wordvote.Logic
         /// </param>
         public void OnPlayerCommandSubmitScale(WordVotePlayer player, int scaleValue)
         {
-            WordvoteGameNode game = player.GameNode as WordvoteGameNode; // Type is defined by caller, keep static type
+            WordvoteGameNode gameNode = player.GameNode as WordvoteGameNode; // Type is defined by caller, keep static type
 
             int delayTime = 0;
 
@@ -970,7 +970,7 @@ namespace MILATOR.Wordvote.Logic
                 }
                 else
                 {
-                    game.HasSubmitted = true;
+                    gameNode.HasSubmitted = true;
                     AddRecord(new NumberScaleRecord(player, scale, scaleValue, delayTime));
                     OnWordpadCommandNext(player);
                 }
@@ -986,22 +986,22 @@ namespace MILATOR.Wordvote.Logic
         /// </param>
         public void OnPlayerCommandSelect(WordVotePlayer player, SelectEnum selectionChange)
         {
-            WordvoteGameNode game = player.GameNode as WordvoteGameNode;
+            WordvoteGameNode gameNode = player.GameNode as WordvoteGameNode;
 
             // Without identity choices the player is not picking a name, so any selection simply
             // starts the quiz.
-            if ( game.IdentityChoices == null ) // This is not lobby input
+            if ( gameNode.IdentityChoices == null ) // This is not lobby input
             {
                 OnWordpadCommandStart(player); // Kick start the quiz
                 return;
             }
-            if (game.IdentityChoices.Length == 0)
+            if (gameNode.IdentityChoices.Length == 0)
                 return; // Should not happen
 
             switch (selectionChange)
             {
                 case SelectEnum.Select:
-                    if ( game.AssumeIdentity() )
+                    if ( gameNode.AssumeIdentity() )
                         OnWordpadCommandStart(player);
                     else
                         OnWordpadCommandLobby(player, true);
@@ -1010,15 +1010,15 @@ namespace MILATOR.Wordvote.Logic
                 case SelectEnum.Previous:
                     // Previous and Next stop at the ends of the choice list instead of wrapping
                     // round.
-                    if (game.IdentityIndex == 0)
+                    if (gameNode.IdentityIndex == 0)
                         return;
-                    game.IdentityIndex--;
+                    gameNode.IdentityIndex--;
                     break;
 
                 case SelectEnum.Next:
-                    if (game.IdentityIndex >= game.IdentityChoices.Length - 1)
+                    if (gameNode.IdentityIndex >= gameNode.IdentityChoices.Length - 1)
                         return;
-                    game.IdentityIndex++;
+                    gameNode.IdentityIndex++;
                     break;
 
                 default: throw new System.ArgumentOutOfRangeException("selectionChange");
@@ -1062,9 +1062,9 @@ namespace MILATOR.Wordvote.Logic
                 {
                     oldPlayer.AttachDeviceNode(deviceNode);
 
-                    WordvoteGameNode game = oldPlayer.GameNode as WordvoteGameNode;
+                    WordvoteGameNode gameNode = oldPlayer.GameNode as WordvoteGameNode;
 
-                    game.NameEntered = oldPlayer.HasForenameOrSurname();
+                    gameNode.NameEntered = oldPlayer.HasForenameOrSurname();
 
                     OnWordpadCommandLoad(oldPlayer);
 
@@ -1129,12 +1129,12 @@ namespace MILATOR.Wordvote.Logic
 
                player.CurrentZone = startZone;
 
-               WordvoteGameNode game = player.GameNode as WordvoteGameNode;
-               game.RankedSubitems = null;
+               WordvoteGameNode gameNode = player.GameNode as WordvoteGameNode;
+               gameNode.RankedSubitems = null;
 
                // Entering a zone marks it submitted only if a record already exists for it, so an
                // item answered earlier can be passed straight through.
-               game.HasSubmitted =
+               gameNode.HasSubmitted =
                     WordvoteApp.TheFactory.TheGame.DoesRecordExist(
                         player, startZone.Data as Item);
 
@@ -1152,7 +1152,7 @@ namespace MILATOR.Wordvote.Logic
         /// <param name="dropIdentity">If true teh device node identity should be cleared.</param>
         public void OnWordpadCommandLobby(WordpadPlayer player, bool dropIdentity)
         {
-            WordvoteGameNode game = player.GameNode as WordvoteGameNode;
+            WordvoteGameNode gameNode = player.GameNode as WordvoteGameNode;
 
             player.IsLoaded = true; // Otherwise loading screen displays forever
 
@@ -1162,7 +1162,7 @@ namespace MILATOR.Wordvote.Logic
 
                 player.CurrentZone = ZoneMap.Lobby;
 
-                game.NameEntered = false;
+                gameNode.NameEntered = false;
 
                 InvokePlayerEventUpdate(player);
             }
@@ -1180,7 +1180,7 @@ namespace MILATOR.Wordvote.Logic
         /// from.</param>
         public void OnWordpadCommandNext(WordpadPlayer player)
         {
-            WordvoteGameNode game = player.GameNode as WordvoteGameNode;
+            WordvoteGameNode gameNode = player.GameNode as WordvoteGameNode;
 
             if (player.CurrentZone.Data != null)
             {
@@ -1188,10 +1188,10 @@ namespace MILATOR.Wordvote.Logic
                 // This cast assumes any zone data is an Item. Items that require no submission let
                 // the player advance immediately.
                 if ( !item.IsSubmitRequired) // There are some presentation items that do not require submitting
-                    game.HasSubmitted = true;
+                    gameNode.HasSubmitted = true;
             }
 
-            if (!game.HasSubmitted)
+            if (!gameNode.HasSubmitted)
                 return; // Maximum number of choices not made or text followed by enter not provided
 
             Zone nextZone = player.CurrentZone.GetLinkedZone(ZoneLinkEnum.Online); // Get mainline zone
@@ -1204,7 +1204,7 @@ namespace MILATOR.Wordvote.Logic
                 
                 player.CurrentZone = nextZone;
 
-                game.HasSubmitted =
+                gameNode.HasSubmitted =
                     WordvoteApp.TheFactory.TheGame.DoesRecordExist(
                         player, nextZone.Data as Item);
 
